@@ -1,0 +1,11 @@
+namespace BrickGame.Battle
+{
+    /// <summary>
+    /// Same two-phase update contract as IBattleUpdateSystem.
+    /// </summary>
+    public interface IUpdateLogic
+    {
+        void OnUpdate();
+        void OnLateUpdate();
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace BrickGame.Battle
+{
+    public class MapBGWarningCtrl : BattleMapController
+    {
+        protected override void OnInit()
+        {
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace BrickGame.Battle
+{
+    /// <summary>
+    /// Uses the default add behaviour without changes.
+    /// </summary>
+    public class MapEntityAddNormalCtrl : MapEntityAddBaseCtrl
+    {
+
+    }
+}

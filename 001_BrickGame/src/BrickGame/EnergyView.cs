@@ -1,0 +1,10 @@
+using UniFramework;
+
+
+namespace BrickGame {
+    /// <summary>
+    /// Window opened by EnergyBtn.
+    /// </summary>
+    public class EnergyView : UIWindow {
+    }
+}

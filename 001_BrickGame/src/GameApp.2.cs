@@ -1,0 +1,9 @@
+using UniFramework;
+using UniFramework.Event;
+
+public class GameApp
+{
+    public GameApp()
+    {
+    }
+}

@@ -1,0 +1,14 @@
+namespace GunAssembly
+{
+    [System.Serializable]
+    public enum WeaponSize
+    {
+        /// <summary>
+        /// Any is zero, so an unset field means any size.
+        /// </summary>
+        Any,
+        Small,
+        Medium,
+        Large
+    }
+}

@@ -1,0 +1,60 @@
+using System;
+using System.Globalization;
+using UniFramework.Utils.Network;
+using UnityEngine;
+
+namespace SDK.NativeTool {
+    /// <summary>
+    /// iOS tools built on Unity and .NET calls only; no native plugin is used.
+    /// </summary>
+    public class iOSNativeToolMgr  : INativeToolMgr {
+        
+        public void DoInit() { }
+        
+
+        public bool IsNotchScreen() {
+            return false;
+        }
+
+        public void DoQuitApplication() {
+            Application.Quit();
+        }
+
+        /// <summary>
+        /// A GUID kept in PlayerPrefs, so the id stays the same until player prefs are cleared or
+        /// the app is reinstalled.
+        /// </summary>
+        public string GetDevicesId() {
+            var uuid = PlayerPrefs.GetString("el_uuid", "");
+            if (CommonUtils.IsNullOrEmpty(uuid)) {
+                uuid = Guid.NewGuid().ToString();
+            }
+            PlayerPrefs.SetString("el_uuid", uuid);
+            return uuid;
+        }
+
+        public int GetVersionCode() {
+            return 0;
+        }
+
+        public string GetVersionName() {
+            return Application.version;
+        }
+
+        /// <summary>
+        /// Takes the last two characters of the culture name, for example "en-US" gives "US". A
+        /// name shorter than two characters throws.
+        /// </summary>
+        public string GetCountryCode() {
+            return CultureInfo.CurrentCulture.Name.Substring(CultureInfo.CurrentCulture.Name.Length - 2);
+        }
+
+        public void OpenUrl(string url) {
+            Application.OpenURL(url);
+        }
+
+        public void FixEnableAudioWhenMuted() {
+            
+        }
+    }
+}
