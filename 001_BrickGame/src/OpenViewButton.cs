@@ -1,3 +1,4 @@
+using BrickGame;
 using UniFramework;
 using UnityEngine;
 

@@ -61,7 +61,7 @@ namespace BrickGame
         
             var checkRe = RequireLevelEnterLogic.CheckLevelEnter(levelConfig);
             
-            if (checkRe == RequireLevelEnterLogic.EnterState.Pass)
+            if (checkRe == LevelEnterRequireResult.Success)
             {
                 // Fire-and-forget; failures are not awaited here.
                 m_BattleEnterLogic.DoEnterBattle(m_BattleEnterData).Forget();

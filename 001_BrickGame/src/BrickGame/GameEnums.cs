@@ -11,12 +11,13 @@ namespace BrickGame
         GunModel = 6,
     }
 
+    //游戏状态
     public enum GameState
     {
-        Launcher = 0,
+        Launcher = 0, // 游戏加载
         Guide = 1,
-        Home = 2,
-        Battle = 3,
+        Home = 2, // 主界面
+        Battle = 3, // 游戏关卡内
         Gun = 4,
     }
 

@@ -64,7 +64,7 @@ namespace BrickGame
 
             var checkRe = RequireLevelEnterLogic.CheckLevelEnter(levelConfig);
             
-            if (checkRe == RequireLevelEnterLogic.EnterState.Pass)
+            if (checkRe == LevelEnterRequireResult.Success)
             {
                 m_StateMachine.ChangeState ( GameState.Battle ) ;
             }

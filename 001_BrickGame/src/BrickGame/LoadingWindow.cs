@@ -4,7 +4,6 @@ using UniFramework;
 using UniFramework.Event;
 using DG.Tweening;
 using TMPro;
-using UniFramework.Timer;
 
 namespace BrickGame
 {

@@ -11,7 +11,7 @@ namespace BrickGame
     /// Popup window bound to the setting prefab path; resident is false, so the window is not kept
     /// resident once it closes.
     /// </summary>
-    [Window(UILayer.UIPop, "Assets/Res/UI/Module/Setting/Prefab/SettingPopView.prefab", resident: false)]
+    [Window(UILayer.Top, "Assets/Res/UI/Module/Setting/Prefab/SettingPopView.prefab", resident: false)]
     public class SettingPopViewCopy : UIWindow
     {
         #region 脚本工具生成的代码

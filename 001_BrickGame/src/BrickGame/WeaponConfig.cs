@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using BrickGame.Battle;
-using BrickGame.GunAssembly;
+using GunAssembly;
 using UniFramework.Utils;
 
 namespace BrickGame

@@ -5,7 +5,7 @@ namespace GunAssembly
 {
     public static class AudioUtil
     {
-        public static async UniTask FadeInAsync(AudioSource source, float targetVolume, float duration)
+        public static async UniTask FadeInAsync(this AudioSource source, float targetVolume, float duration)
         {
             float elapsed = 0f;
             source.volume = 0f;
@@ -23,7 +23,7 @@ namespace GunAssembly
             source.volume = targetVolume; // 确保最终达到目标音量
         }
 
-        public static async UniTask FadeOutAsync(AudioSource source, float duration)
+        public static async UniTask FadeOutAsync(this AudioSource source, float duration)
         {
             float startVolume = source.volume;
             float elapsed = 0f;

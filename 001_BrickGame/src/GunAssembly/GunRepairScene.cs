@@ -90,23 +90,6 @@ namespace GunAssembly
         }
     }
     
-    /// <summary>
-    /// Base stage hooks; by default each waits one frame.
-    /// </summary>
-    public class SceneStateController : MonoBehaviour
-    {
-        [SerializeField] protected CameraDataEventChannelSO cameraSwitcher;
-        public virtual IEnumerator EnterSceneState(WeaponSize size)
-        {
-            yield return null;
-        }
-
-        public virtual IEnumerator ExitSceneState()
-        {
-            yield return null;
-        }
-    }
-    
     [Serializable]
     public class WeaponSceneStateSetting
     {

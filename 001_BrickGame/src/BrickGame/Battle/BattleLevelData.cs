@@ -89,11 +89,11 @@ namespace BrickGame.Battle
             // Throws NullReferenceException if the level id has no config.
             var battleMapConfig = ConfigMgr.BattleMapConfigAccessor.GetConfig(battleLevelConfig.map_id);
             DestroyAllBlock();
-            // Stage 1 raises no stage-change event. Only later stages send one, with both configs.
+            // Stage 1 raises no stage-change event. Only later stages send one.
             if (m_CurStageIndex > 1)
             {
                 //切换关卡
-                UniFramework.GameEvent.Send(BattleEvent.CHANGE_LEVEL_STAGE_IN_BATTLE, battleLevelConfig, battleMapConfig);
+                UniFramework.GameEvent.Send(BattleEvent.CHANGE_LEVEL_STAGE_IN_BATTLE);
             }
         }
 

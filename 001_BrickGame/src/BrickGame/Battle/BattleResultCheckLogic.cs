@@ -174,7 +174,7 @@ namespace BrickGame.Battle
             // Runs before the danger-line scan; CheckLineUpperAssistBlock may change which bricks
             // count as over the line.
             m_MapEntityCtrl.CheckLineUpperAssistBlock();
-            var entityList = m_MapEntityCtrl.CheckLineUpperHaveBlock();
+            var entityList = m_MapEntityCtrl.CheckLineUpperHaveBlock(1);
             if (!CommonUtils.IsNullOrEmpty(entityList))
             {
                 for (var i = 0; i < entityList.Count; i++)

@@ -76,8 +76,8 @@ namespace BrickGame.Battle
             m_IsShoting = true;
             m_BallCtrl.SetBallPosX(m_AimCtrl.ballPosX);
             // Resets scene speed to normal in case a speed-up from the last round is still active.
-            GameEvent.Send(NoticeConst.MAP_SCENE_SET_SPEED, 1);
-            GameEvent.Send(NoticeConst.MAP_SCENE_SET_SPEED, 1);
+            GameEvent.Send(NoticeConst.MAP_SCENE_SET_SPEED, 1f);
+            GameEvent.Send(NoticeConst.MAP_SCENE_SET_SPEED, 1f);
             GameEvent.Send(NoticeConst.REFRESH_ROUND_TIMER);
             
             m_DeathCycleCtrl.RefreshBallList();

@@ -137,7 +137,7 @@ namespace BrickGame.Battle
         {
             // Turns off the death-cycle updates that DoShot turned on for the round.
             m_DeathCycleCtrl.SetUpdateEnable(false);
-            GameEvent.Send(NoticeConst.MAP_SCENE_SET_SPEED, 1);
+            GameEvent.Send(NoticeConst.MAP_SCENE_SET_SPEED, 1f);
         }
 
         private bool CheckSkip()

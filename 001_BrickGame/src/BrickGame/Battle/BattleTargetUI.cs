@@ -100,12 +100,12 @@ namespace BrickGame.Battle
             int.TryParse(strings[1], out dbId);
             if (strings[0] == "groupId")
             {
-                TableBattleTargetGroup targetGroup = ConfigMgr.GetConfigAccessor<BattleTargetGroupConfigAccessor>().GetConfig(dbId);
+                BattleTargetGroupConfig targetGroup = ConfigMgr.GetConfigAccessor<BattleTargetGroupConfigAccessor>().GetConfig(dbId);
                 resIconName = targetGroup.res_icon;
             }
             else if (strings[0] == "blockId")
             {
-                Table_Block block = ConfigMgr.GetConfigAccessor<BlockConfigAccessor>().GetConfig(dbId);
+                BlockConfig block = ConfigMgr.GetConfigAccessor<BlockConfigAccessor>().GetConfig(dbId);
                 resIconName = block.res_icon;
             }
 

@@ -43,7 +43,7 @@ namespace BrickGame.Battle
             m_TaskId = GameTaskUtil.AddTask(() =>
             {
                 GameEvent.Send(BattleEventStatus.REQUIRE_ENTER_NEXT_STATUS);
-            }, time, 1, PeTimeEnum.Second);
+            }, time, 1, PeTimeEnum.SECOND);
         }
 
         public override void OnUpdate()

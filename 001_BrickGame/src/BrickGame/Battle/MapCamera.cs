@@ -1,6 +1,6 @@
 using UnityEngine;
 using UniFramework.Utils;
-using UniFramework.GameModule;
+using static UniFramework.GameModule;
 using UnityEngine.Assertions;
 
 namespace BrickGame.Battle

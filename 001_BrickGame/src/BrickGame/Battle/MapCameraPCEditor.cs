@@ -1,5 +1,5 @@
 using BrickGame.Utils;
-using UniFramework.GameModule;
+using static UniFramework.GameModule;
 using UniFramework.Utils;
 using UnityEngine;
 using UnityEngine.Assertions;

@@ -144,7 +144,7 @@ namespace BrickGame.Battle
         {
             switch (state)
             {
-                case MapConst.ItemColliderState.Idle:
+                case MapConst.ItemColliderState.IDLE:
 
                     if (this.CanDestroy)
                     {

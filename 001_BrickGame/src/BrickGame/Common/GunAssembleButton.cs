@@ -8,7 +8,6 @@ using Obfuz.EncryptionVM;
 using TMPro;
 using UniFramework;
 using UniFramework.Event;
-using UniFramework.Module;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -4,7 +4,6 @@ using HotFix;
 using TMPro;
 using UniFramework;
 using UniFramework.Event;
-using UniFramework.Module;
 using UniFramework.UI;
 using UnityEngine;
 using UnityEngine.UI;

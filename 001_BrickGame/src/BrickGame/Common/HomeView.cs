@@ -3,7 +3,6 @@ using Cysharp.Threading.Tasks;
 using HotFix;
 using TMPro;
 using UniFramework;
-using UniFramework.Module;
 using UniFramework.UI;
 using UnityEngine;
 using UnityEngine.UI;

@@ -5,7 +5,6 @@ using HotFix.Manager;
 using Obfuz;
 using UniFramework;
 using UniFramework.Event;
-using UniFramework.Module;
 using UniFramework.UI;
 using UnityEngine;
 using UnityEngine.UI;

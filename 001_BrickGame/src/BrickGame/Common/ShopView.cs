@@ -6,7 +6,6 @@ using HotFix.Event;
 using TMPro;
 using UniFramework;
 using UniFramework.Event;
-using UniFramework.Module;
 using UniFramework.UI;
 using UnityEngine;
 using UnityEngine.UI;

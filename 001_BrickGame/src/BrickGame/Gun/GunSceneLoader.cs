@@ -62,8 +62,8 @@ namespace BrickGame.Gun
             // Without a render-setting location, the global RenderSettings are left untouched.
             if (string.IsNullOrEmpty(attribute.RenderSettingLocation))
             {
-                var scene = await _resourceModule.LoadGameObjectAsync(sceneLocation);
-                return scene.GetComponent<T>();
+                var sceneObj = await _resourceModule.LoadGameObjectAsync(sceneLocation);
+                return sceneObj.GetComponent<T>();
             }
 
             (GameObject scene, LightMapDataObj data) = await UniTask.WhenAll(_resourceModule.LoadGameObjectAsync(sceneLocation), _resourceModule.LoadAssetAsync<LightMapDataObj>(attribute.RenderSettingLocation));

@@ -8,7 +8,7 @@ namespace BrickGame.Purchase
     /// </summary>
     public struct GamePurchaseProductQueryData
     {
-        public SDK.Purchase.SkuType type;
+        public global::SDK.Purchase.SkuType type;
         public List<string> list;
     }
 }

@@ -26,7 +26,12 @@ namespace SDK.Ad
         ON_AD_LOADED, //广告已加载
         ON_AD_LOAD_FAILED, //广告加载失败
         ON_AD_IMPRESSION,
-        ON_AD_REVENUE_PAINED
+        ON_AD_REVENUE_PAINED,
+
+        // Short names used by the game's callbacks; each equals the event it names.
+        FAILED = ON_AD_LOAD_FAILED,
+        REVENUE = ON_AD_REVENUE_PAINED,
+        REWARD_CLOSE = ON_AD_CLOSED,
     }
 
     /// <summary>
@@ -39,6 +44,12 @@ namespace SDK.Ad
         INTER,
         BANNER,
         NATIVE,
+
+        /// <summary>
+        /// Listener key for every ad type (the same catch-all key as NONE).
+        /// </summary>
+        ALL = NONE,
+        Rewarded = REWARD,
     }
 
     public static class AdConstants

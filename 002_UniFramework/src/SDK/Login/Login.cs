@@ -7,7 +7,8 @@ namespace SDK.Login
         DEFAULT,
         FACEBOOK,
         GOOGLE,
-        TWITTER
+        TWITTER,
+        APPLE
     }
 
     /// <summary>

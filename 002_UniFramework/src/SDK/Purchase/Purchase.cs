@@ -19,7 +19,14 @@ namespace SDK.Purchase
         DEVELOPER_ERROR = 5,
         ERROR = 6,
         ITEM_ALREADY_OWNED = 7,
-        ITEM_NOT_OWNED = 8
+        ITEM_NOT_OWNED = 8,
+
+        SUCCESS = OK,
+        // Codes of the game's own order handling, apart from the store's codes.
+        ALREADY_PURCHASED = -4,
+        ITEM_INFO_EMPTY = -5,
+        LOCAL_DATA_ERROR = -6,
+        SERVICE_INITIALIZATION_FAILED = -7
     }
 
     /// <summary>
@@ -37,7 +44,8 @@ namespace SDK.Purchase
     {
         NONE = 0,
         INAPP = 1,
-        SUBS = 2
+        SUBS = 2,
+        PRODUCT = INAPP
     }
 
     public delegate void ELOrderDelegate(EPurchaseCallBackMsg callBack);

@@ -59,7 +59,7 @@ namespace SDK.Purchase {
         }
 
 
-        public void DoQueryProductList(SkuType type, List<string> skuList, EProductDetailCallBackBase cb) {
+        public void DoQueryProductList(SkuType type, List<string> skuList, EProductDetailCallBackBase cb = null) {
             // A null or empty list returns with no callback, so callers waiting on
             // ON_PRODUCT_DETAIL get nothing.
             if (CommonUtils.IsNullOrEmpty(skuList)) {
@@ -68,7 +68,7 @@ namespace SDK.Purchase {
             MGR.DoQueryProductList(type, skuList, cb);
         }
 
-        public void DoQueryPurchaseList(SkuType type, EPurchaseCallBackBase cb) {
+        public void DoQueryPurchaseList(SkuType type, EPurchaseCallBackBase cb = null) {
             MGR.DoQueryPurchaseList(type, cb);
         }
 
@@ -94,7 +94,7 @@ namespace SDK.Purchase {
             MGR.DoConsume(purchaseToken, cb);
         }
 
-        public void DoAcknowledge(string purchaseToken, EPurchaseConsumeCallBackBase cb) {
+        public void DoAcknowledge(string purchaseToken, EPurchaseConsumeCallBackBase cb = null) {
             MGR.DoAcknowledge(purchaseToken, cb);
         }
 

@@ -14,6 +14,10 @@ namespace UniFramework.Utils
         MINUTE,
         HOUR,
         DAY,
+        /// <summary>
+        /// The delay is taken as milliseconds, as given (it does not mean "fire at once").
+        /// </summary>
+        RIGHT_NOW,
     }
 
     public enum TimeUnit

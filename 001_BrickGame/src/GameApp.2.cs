@@ -1,9 +1,0 @@
-using UniFramework;
-using UniFramework.Event;
-
-public class GameApp
-{
-    public GameApp()
-    {
-    }
-}
