@@ -47,6 +47,8 @@ public class GameApp : MonoBehaviour
     {
         // 关闭多点触控
         Input.multiTouchEnabled = false;
+        // Physics2dUpdater steps 2D physics by 1/targetFrameRate
+        Application.targetFrameRate = 60;
     }
 
     private void OnApplicationPause(bool isPause)

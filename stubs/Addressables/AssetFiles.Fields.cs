@@ -15,7 +15,7 @@ namespace UnityEngine.StandIn
 
         private static void SetFields(object target, JObject fields, Context ctx)
         {
-            foreach (var prop in fields.Properties()) SetMember(target, prop.Name, prop.Value, ctx);
+            foreach (var prop in fields.Properties()) if (prop.Name != "$type") SetMember(target, prop.Name, prop.Value, ctx);
         }
 
         /// <summary>Sets a serialized field (public or [SerializeField], also a [field: SerializeField] property's backing field) or else a public settable property.</summary>
@@ -97,7 +97,8 @@ namespace UnityEngine.StandIn
             if (token is JArray numbers && type.IsValueType) return FromNumbers(numbers, type);
             if (token is JObject obj && !typeof(IDictionary).IsAssignableFrom(type))
             {
-                object instance = Activator.CreateInstance(type, true);
+                // A [SerializeReference] value names its own class, as Unity's managed references do.
+                object instance = Activator.CreateInstance(obj["$type"] != null ? FindType((string)obj["$type"]) : type, true);
                 SetFields(instance, obj, ctx);
                 return instance;
             }

@@ -146,7 +146,8 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
 
         private static async Task<TObject> CastTask(Task<object> inner)
         {
-            object o = await inner.ConfigureAwait(false);
+            // Resumes inline on the main loop (ConfigureAwait(false) would hop to the thread pool in real time).
+            object o = await inner;
             return o is TObject t ? t : default;
         }
 

@@ -26,6 +26,14 @@ namespace Game.Tests
             ModuleSystem.Shutdown();
             var table = typeof(EventDispatcher).GetField("m_EventTable", BindingFlags.Static | BindingFlags.NonPublic);
             ((System.Collections.IDictionary)table.GetValue(null)).Clear();
+            foreach (var f in typeof(BrickGame.ConfigMgr).GetFields(BindingFlags.Static | BindingFlags.NonPublic))
+                (f.GetValue(null) as System.Collections.IDictionary)?.Clear();
+            // The SDK's callbacks are static: drop those an earlier start added.
+            foreach (var t in new[] { typeof(SDK.Ad.AdMgr), typeof(SDK.Purchase.PurchaseMgr), typeof(SDK.Login.LoginMgr), typeof(SDK.Common.NativeMgr), typeof(BrickGame.SDKManager) })
+                foreach (var f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                    if (typeof(Delegate).IsAssignableFrom(f.FieldType)) f.SetValue(null, null);
+                    else if (f.GetValue(null) is UnityEngine.Events.UnityEvent e) e.RemoveAllListeners();
+                    else if (f.Name == "ON_AD_CALL_BACK_DICT") ((System.Collections.IDictionary)f.GetValue(null)).Clear();
             foreach (var asm in new[] { typeof(ModuleSystem).Assembly, typeof(GameApp).Assembly })
                 foreach (var t in asm.GetTypes().Where(t => !t.IsAbstract && !t.ContainsGenericParameters))
                     for (var b = t.BaseType; b != null; b = b.BaseType)

@@ -39,12 +39,18 @@ namespace BrickGame
         /// </summary>
         public static T GetConfigAccessor<T>() where T : class, IConfigAccessor
         {
-            // Returns null when type T was never registered. Accessors marked IAbsolute are never
-            // registered by InitJsonConfig.
+            // Returns null when type T was never registered. Accessors marked IAbsolute are left out
+            // by InitJsonConfig and are built and registered here on first use.
             T result = null;
             if (m_ConfigAccessorDict.TryGetValue(typeof(T), out IConfigAccessor accessor))
             {
                 result = accessor as T;
+            }
+            else if (typeof(IAbsolute).IsAssignableFrom(typeof(T)))
+            {
+                result = (T)Activator.CreateInstance(typeof(T));
+                result.Init();
+                m_ConfigAccessorDict.Add(typeof(T), result);
             }
             return result;
         }

@@ -36,6 +36,7 @@ namespace BrickGame
             GameEvent.Send(NoticeConst.OPEN_LOADING_WINDOW);
             await m_BackHomeLogic.DoBackHome();
             await GameModule.UI.ShowUIAsyncAwait<GunCollectionWindow>(new System.Object[]{});
+            m_HomeView = await GameModule.UI.ShowUIAsyncAwait<HomeView>();
             // Listeners go on only after the window is up, so requests sent earlier are ignored.
             RegisterEvents();
             await UniTask.NextFrame();
@@ -48,6 +49,7 @@ namespace BrickGame
         {
             UnRegisterEvents();
             GameModule.UI.CloseUI<GunCollectionWindow>();
+            GameModule.UI.CloseUI<HomeView>();
         }
         
         /// <summary>

@@ -24,6 +24,7 @@ namespace BrickGame {
             GameModule.Audio.MusicEnable = SingleInstance<DataManager>.Instance.GetData<SettingDataTable>().BgmOn;
             GameModule.Audio.SoundEnable = SingleInstance<DataManager>.Instance.GetData<SettingDataTable>().SoundOn;
             SingleInstance<PublicUIEventManager>.Instance.Init();
+            SingleMonoInstance<SDKManager>.Instance.Init();
             await UniTask.NextFrame();
 
             await GameAsset.Init();

@@ -4,6 +4,7 @@ using UniFramework;
 using UniFramework.Event;
 using DG.Tweening;
 using TMPro;
+using Cysharp.Threading.Tasks;
 
 namespace BrickGame
 {
@@ -49,13 +50,14 @@ namespace BrickGame
 		}
 
 		/// <summary>
-		/// Records the close request; if the minimum time has not yet passed, the window closes on
-		/// a later refresh.
+		/// Records the close request; if the minimum time has not yet passed, the window closes
+		/// once it has.
 		/// </summary>
-		private void TryClose()
+		private async void TryClose()
 		{
 			m_IsClose = true;
-			OnRefresh();
+			await UniTask.WaitUntil(() => Time.time - m_LoadingTime > m_MinWaitTime);
+			if (IsLoaded) OnRefresh();
 		}
 
 		protected override void OnRefresh()

@@ -12,8 +12,8 @@ namespace BrickGame
 
         protected override void DoAwake()
         {
-            // targetFrameRate defaults to -1, which would give a negative step; at 60 the step is
-            // about 0.0167 seconds.
+            // GameApp.InitGameSetting sets targetFrameRate to 60, so the step is about 0.0167
+            // seconds.
             Physics2dDeltaTime = 1f / Application.targetFrameRate;
         }
 

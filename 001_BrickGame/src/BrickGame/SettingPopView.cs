@@ -69,6 +69,7 @@ namespace BrickGame
 
 		private void OnClickm_ButtonRestoreBtn()
 		{
+			UniFramework.Utils.SingleMonoInstance<SDKManager>.Instance.RestorePurchases();
 		}
 
 		private void OnClickm_ButtonCloseBtnBtn()
@@ -78,10 +79,14 @@ namespace BrickGame
 
 		private void OnClickm_ButtonSoundBtn()
 		{
+			DataManager.SettingDataTable.SetSoundState(!DataManager.SettingDataTable.SoundOn);
+			GameModule.Audio.SoundEnable = DataManager.SettingDataTable.SoundOn;
 		}
 
 		private void OnClickm_ButtonMusicBtn()
 		{
+			DataManager.SettingDataTable.SetBgmState(!DataManager.SettingDataTable.BgmOn);
+			GameModule.Audio.MusicEnable = DataManager.SettingDataTable.BgmOn;
 		}
 	}
 }

@@ -51,6 +51,7 @@ namespace BrickGame {
         protected override void OnReadDataCompleted() {
             m_Data.lastLoginTime = UtcTime.NowInSeconds;
             m_Data.loginCount++;
+            SaveMark();
         }
 
         protected override string GetJsonData() {

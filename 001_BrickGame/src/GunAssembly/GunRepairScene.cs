@@ -22,6 +22,11 @@ namespace GunAssembly
         [SerializeField] private WeaponStateDataEventChannelSO _switchStateSO;
 
         [SerializeField] private SpawnWeaponDataEventChannelSO _spawnWeaponSO;
+        /// <summary>
+        /// Raised by the weapon and the stage controllers; the named virtual camera goes live.
+        /// </summary>
+        [SerializeField] private CameraDataEventChannelSO _switchCamSO;
+        private int _camPriority = 10;
 
         private WeaponSceneStateSetting _currentSceneStateSetting;
         private WeaponSize _weaponSize;
@@ -29,6 +34,16 @@ namespace GunAssembly
         private void Awake()
         {
             AssignControllers();
+        }
+
+        private void OnEnable() => _switchCamSO.OnEventRaised += SwitchCam;
+
+        private void OnDisable() => _switchCamSO.OnEventRaised -= SwitchCam;
+
+        private void SwitchCam(Cinemachine.CinemachineVirtualCameraBase cam, CameraSettings? settings)
+        {
+            if (cam != null)
+                cam.Priority = ++_camPriority;
         }
 
         private void AssignControllers()
@@ -86,6 +101,7 @@ namespace GunAssembly
 
             yield return _currentSceneStateSetting.controller.EnterSceneState(_weaponSize);
             // Listeners hear of the new state only after entering has finished.
+            Debug.Log($"Gun stage {state} entered");
             _switchStateSO.RaiseEvent(state);
         }
     }

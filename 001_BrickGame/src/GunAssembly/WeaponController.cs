@@ -235,7 +235,7 @@ namespace GunAssembly
 
         /// <summary>
         /// The kind of state comes from the state config listed for it in WeaponRepairConfigRef:
-        /// rinse, texture paint or fire. A stage without one gets the free-look default state.
+        /// rinse, texture paint, assembly or fire. A stage without one gets the free-look default state.
         /// </summary>
         private void BuildStates()
         {
@@ -255,6 +255,8 @@ namespace GunAssembly
                     WeaponTexturePaintConfig paint => new WeaponTexturePaintState(this, paint,
                         GetGlobalConfig<WeaponTexturePaintGlobalConfig>(state), RepairTypeOf(state),
                         NextStateOf(i), transition),
+                    WeaponAssemblyConfig assembly => new WeaponAssembleState(this, assembly, state, NextStateOf(i), transition),
+                    WeaponFireConfig when state == WeaponState.FireAuto => new WeaponFireAutoState(this, transition),
                     WeaponFireConfig => new WeaponFireSemiState(this, transition, state == WeaponState.Inspect),
                     _ => new WeaponDefaultState(this, transition)
                 };

@@ -132,12 +132,12 @@ namespace GunAssembly
             var percent = _texChange.GetExchangePercent();
             Debug.Log(percent);
 
-            // Note that the percent is scaled both here and in the threshold, e.g. with a 50
-            // finish percent, 0.3 coverage gives per 0.6, compared with 0.5.
+            // per is the coverage as a share of the finish percent, e.g. with a 50 finish percent,
+            // 0.3 coverage gives per 0.6; the part is done at 1.
             float per = Mathf.Clamp01(percent * 100 / _config.finishBurnishPercent);
             // The flag guards against starting the finish tween again on every drag frame before
             // it completes.
-            if (!_fullyPaintingMask && per >= _config.finishBurnishPercent * 0.01f)
+            if (!_fullyPaintingMask && per >= 1f)
             {
                 _fullyPaintingMask = true;
                 // After a 2 s delay the whole mask is brushed from black to white over 2 s, and
@@ -183,13 +183,12 @@ namespace GunAssembly
                 new PartRepairUIData { part = part, progress = Progress, total = _process.TotalParts });
         }
 
-        /// <summary>
-        /// The drag listeners added in EnterState are not removed here.
-        /// </summary>
         public override void ExitState()
         {
             base.ExitState();
             weapon.pickUpPartCompletedSO.OnEventRaised -= MovePartCompleted;
+            GameEvent.RemoveEventListener<TouchData>(GunInputEvent.ON_DRAGGING, Dragging);
+            GameEvent.RemoveEventListener<TouchData>(GunInputEvent.ON_DRAG_END, DragEnd);
         }
 
         public override void PlaySFX(int isAssembly)

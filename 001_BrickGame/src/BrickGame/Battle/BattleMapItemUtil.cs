@@ -70,6 +70,13 @@ namespace BrickGame.Battle
         public static string GetCollisionId(this Collision2D collision, out MapItemCollider item)
         {
             var component = collision.gameObject.GetComponent<MapItemCollider>();
+            // Blocks merged into the composite are hit through its owner: take the nearest block.
+            float nearest = float.MaxValue;
+            foreach (var child in component == null ? collision.gameObject.GetComponentsInChildren<MapItemCollider>() : new MapItemCollider[0])
+            {
+                float distance = Vector2.Distance(child.transform.position, collision.GetContact(0).point);
+                if (distance < nearest) { nearest = distance; component = child; }
+            }
 
             if (component != null)
             {

@@ -49,12 +49,13 @@ namespace BrickGame.Battle
             }
 
             // Quick exit when the child count matches the tracked list.
-            if (transform.childCount == m_ItemList.Count)
+            var ballPool = m_Battle.BattleScene.GetController<MapBallItemController>().BallPool;
+            if (ballPool.transform.childCount == m_ItemList.Count)
             {
                 return;
             }
 
-            var colliderArray = gameObject.GetComponentsInChildren<MapBallCollider>(true);
+            var colliderArray = ballPool.GetComponentsInChildren<MapBallCollider>(true);
             if (colliderArray.Length == m_ItemList.Count){
                 return;
             }

@@ -34,6 +34,7 @@ namespace BrickGame.Battle
 
                     var mapKillData = KillList[entityId];
                     mapKillData.KillNum += 1;
+                    KillList[entityId] = mapKillData;
                 }
             }
             else

@@ -18,8 +18,8 @@ namespace BrickGame.SDK
         ///BANNER_AD
         public string bannerAdPlaceId = "BANNER_AD_HOME_BOTTOM";
         
-        // products
-        public List<string> productList = new List<string>();
+        // products (its scene sets these; the project's test product stands in for it)
+        public List<string> productList = new List<string>() { "brickball.app.coin.test" };
 
         
         public void OnEventTestClick()

@@ -94,11 +94,11 @@ namespace SDK.Common
             if (msgList.Length >= 5)
             {
                 var tmpMsg = msgList[4];
-                AdMgr.OnAdEvent(eventType, unitId, adType, tmpMsg);
+                AdMgr.OnAdEvent(adType, eventType, unitId, tmpMsg);
             }
             else
             {
-                AdMgr.OnAdEvent(eventType, unitId, adType, "");
+                AdMgr.OnAdEvent(adType, eventType, unitId, "");
             }
         }
 

@@ -127,12 +127,12 @@ namespace SDK.Purchase {
         }
 
         /// <summary>
-        /// The message uses the "ELBillingMsg%...%" envelope and goes through NativeReceiver, so
+        /// The message uses the "EBillingMsg%...%" envelope and goes through NativeReceiver, so
         /// the same parsing path as a native billing callback is exercised.
         /// </summary>
         public void DoPurchase(SkuType type, string sku, string offerToken) {
             if (type == SkuType.INAPP) {
-                var summary = $"ELBillingMsg%{{\"code\":0,\"msg\":\"\",\"purchaseList\":[\"{{\\\"orderId\\\":\\\"GPA.3325-0165-1745-36225\\\",\\\"packageName\\\":\\\"com.bricks.breaker.vs.ball\\\",\\\"productId\\\":\\\"{sku}\\\",\\\"purchaseTime\\\":1692957398120,\\\"purchaseState\\\":0,\\\"purchaseToken\\\":\\\"PURCHASE_TOKEN_PLACEHOLDER_2\\\",\\\"quantity\\\":1,\\\"acknowledged\\\":false}}\"],\"type\":\"inapp\"}}%";
+                var summary = $"EBillingMsg%{{\"code\":0,\"msg\":\"\",\"purchaseList\":[\"{{\\\"orderId\\\":\\\"GPA.3325-0165-1745-36225\\\",\\\"packageName\\\":\\\"com.bricks.breaker.vs.ball\\\",\\\"productId\\\":\\\"{sku}\\\",\\\"purchaseTime\\\":1692957398120,\\\"purchaseState\\\":0,\\\"purchaseToken\\\":\\\"PURCHASE_TOKEN_PLACEHOLDER_2\\\",\\\"quantity\\\":1,\\\"acknowledged\\\":false}}\"],\"type\":\"inapp\"}}%";
 
                 DoCallBack(() => {
                     NativeReceiver.instance.OnNativeCallBack(summary);
@@ -142,7 +142,7 @@ namespace SDK.Purchase {
                 
                 DoCallBack(() => {
                     string json =
-                        $"ELBillingMsg%{{\"code\":0,\"msg\":\"\",\"purchaseList\":[\"{{\\\"orderId\\\":\\\"GPA.3399-7065-3297-73197\\\",\\\"packageName\\\":\\\"com.bricks.breaker.vs.ball\\\",\\\"productId\\\":\\\"{sku}\\\",\\\"purchaseTime\\\":1693240977878,\\\"purchaseState\\\":0,\\\"purchaseToken\\\":\\\"PURCHASE_TOKEN_PLACEHOLDER_3\\\",\\\"quantity\\\":1,\\\"autoRenewing\\\":true,\\\"acknowledged\\\":false}}\"],\"type\":\"subs\"}}%";
+                        $"EBillingMsg%{{\"code\":0,\"msg\":\"\",\"purchaseList\":[\"{{\\\"orderId\\\":\\\"GPA.3399-7065-3297-73197\\\",\\\"packageName\\\":\\\"com.bricks.breaker.vs.ball\\\",\\\"productId\\\":\\\"{sku}\\\",\\\"purchaseTime\\\":1693240977878,\\\"purchaseState\\\":0,\\\"purchaseToken\\\":\\\"PURCHASE_TOKEN_PLACEHOLDER_3\\\",\\\"quantity\\\":1,\\\"autoRenewing\\\":true,\\\"acknowledged\\\":false}}\"],\"type\":\"subs\"}}%";
                     
                     NativeReceiver.instance.OnNativeCallBack(json);
 
@@ -173,7 +173,7 @@ namespace SDK.Purchase {
         /// </summary>
         public void DoPurchase(string sku, string offerToken) {
             var summary =
-                $"ELBillingMsg%{{\"code\":0,\"msg\":\"\",\"purchaseList\":[\"{{\\\"orderId\\\":\\\"GPA.3325-0165-1745-36225\\\",\\\"packageName\\\":\\\"com.bricks.breaker.vs.ball\\\",\\\"productId\\\":\\\"{sku}\\\",\\\"purchaseTime\\\":1692957398120,\\\"purchaseState\\\":0,\\\"purchaseToken\\\":\\\"PURCHASE_TOKEN_PLACEHOLDER_2\\\",\\\"quantity\\\":1,\\\"acknowledged\\\":false}}\"],\"type\":\"inapp\"}}%";
+                $"EBillingMsg%{{\"code\":0,\"msg\":\"\",\"purchaseList\":[\"{{\\\"orderId\\\":\\\"GPA.3325-0165-1745-36225\\\",\\\"packageName\\\":\\\"com.bricks.breaker.vs.ball\\\",\\\"productId\\\":\\\"{sku}\\\",\\\"purchaseTime\\\":1692957398120,\\\"purchaseState\\\":0,\\\"purchaseToken\\\":\\\"PURCHASE_TOKEN_PLACEHOLDER_2\\\",\\\"quantity\\\":1,\\\"acknowledged\\\":false}}\"],\"type\":\"inapp\"}}%";
             DoCallBack(() => {
                 NativeReceiver.instance.OnNativeCallBack(summary);
             });
@@ -188,7 +188,7 @@ namespace SDK.Purchase {
             
             
             DoCallBack(() => {
-                string json = "ELBillingMsg%{\"code\":0,\"msg\":\"\",\"purchaseList\":[\"{\\\"orderId\\\":\\\"GPA.3399-7065-3297-73197\\\",\\\"packageName\\\":\\\"com.bricks.breaker.vs.ball\\\",\\\"productId\\\":\\\"test_vip\\\",\\\"purchaseTime\\\":1693240977878,\\\"purchaseState\\\":0,\\\"purchaseToken\\\":\\\"PURCHASE_TOKEN_PLACEHOLDER_3\\\",\\\"quantity\\\":1,\\\"autoRenewing\\\":true,\\\"acknowledged\\\":false}\"],\"type\":\"subs\"}%";
+                string json = "EBillingMsg%{\"code\":0,\"msg\":\"\",\"purchaseList\":[\"{\\\"orderId\\\":\\\"GPA.3399-7065-3297-73197\\\",\\\"packageName\\\":\\\"com.bricks.breaker.vs.ball\\\",\\\"productId\\\":\\\"test_vip\\\",\\\"purchaseTime\\\":1693240977878,\\\"purchaseState\\\":0,\\\"purchaseToken\\\":\\\"PURCHASE_TOKEN_PLACEHOLDER_3\\\",\\\"quantity\\\":1,\\\"autoRenewing\\\":true,\\\"acknowledged\\\":false}\"],\"type\":\"subs\"}%";
             
                 
                 NativeReceiver.instance.OnNativeCallBack(json);

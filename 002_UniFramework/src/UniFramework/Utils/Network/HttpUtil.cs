@@ -29,7 +29,7 @@ namespace UniFramework.Utils.Network
         /// <param name="headerDict">http请求头</param>
         /// <param name="timeout">超时时间</param>
         public static void Get(string url, IWebRequestCallback callback, Dictionary<string, string> queryDict,
-            Dictionary<string, string> headerDict = null, int timeout = kWebGetTimeout)
+            Dictionary<string, string> headerDict, int timeout = kWebGetTimeout)
         {
             // BuildUrl appends the query straight after the url with no '?' and no escaping, so
             // the caller's url must already end in '?' or '&' and values must be URL-safe.

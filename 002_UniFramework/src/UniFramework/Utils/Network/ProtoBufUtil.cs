@@ -1,3 +1,4 @@
+using System.IO;
 using UnityEngine;
 
 namespace UniFramework.Utils.Network
@@ -12,7 +13,11 @@ namespace UniFramework.Utils.Network
         /// </summary>
         public static byte[] Serialize<T>(T model)
         {
-            return null;
+            using (var stream = new MemoryStream())
+            {
+                ProtoBuf.Serializer.Serialize(stream, model);
+                return stream.ToArray();
+            }
         }
 
         /// <summary>
@@ -20,7 +25,10 @@ namespace UniFramework.Utils.Network
         /// </summary>
         public static T DeSerialize<T>(byte[] msg)
         {
-            return default(T);
+            using (var stream = new MemoryStream(msg))
+            {
+                return ProtoBuf.Serializer.Deserialize<T>(stream);
+            }
         }
     }
 }

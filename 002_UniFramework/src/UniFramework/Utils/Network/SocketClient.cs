@@ -69,6 +69,8 @@ namespace UniFramework.Utils.Network
 					break;
 				}
 			}
+
+			DoInit();
 		}
 
 		/// <summary>
@@ -270,7 +272,7 @@ namespace UniFramework.Utils.Network
 				resp = new SocketBaseMsg(packet);
 				// A packet whose CRC does not match is reported as -26 and dropped. It never
 				// reaches pending requests or onPacketParse.
-				if (packet.GetCRCBytes() != resp.crc)
+				if (!packet.GetCRCBytes().AsSpan().SequenceEqual(resp.crc))
 				{
 					OnError(-26, "CRC校验不合法");
 					return;

@@ -31,6 +31,7 @@ namespace UniFramework.Utils.Network
             this.state = PacketParserState.PacketSize;
             Init(headSize, mLengthSize);
             this.lengthBytes = new byte[lengthSize];
+            this.crcBytes = new byte[SocketConstant.CRC_SIZE];
         }
 
         // 实际使用socket类初始化，与parser重载
@@ -75,8 +76,8 @@ namespace UniFramework.Utils.Network
             // 第二步，处理到数据包
             if (this.state == PacketParserState.PacketBody)
             {
-                // Waits until head and body are complete, so a packet is never split across calls.
-                if (this.buffer.Length < this.headWithBodySize)
+                // Waits until head, body and CRC are complete, so a packet is never split across calls.
+                if (this.buffer.Length < this.headWithBodySize + SocketConstant.CRC_SIZE)
                 {
                     return false;
                 }

@@ -95,7 +95,7 @@ namespace UniFramework.Utils.Network
             receiveArgs.RemoteEndPoint = ipEndPoint;
             sendArgs.RemoteEndPoint = ipEndPoint;
             connectedArgs.RemoteEndPoint = ipEndPoint;
-            socket.ConnectAsync(connectedArgs);
+            if (!socket.ConnectAsync(connectedArgs)) OnComplete(socket, connectedArgs); // false: done at once, Completed is not raised
         }
 
         private void HandleConnected(object obj)
@@ -130,10 +130,10 @@ namespace UniFramework.Utils.Network
         private void OnConnected()
         {
             isConnected = true;
-            onConnected.Invoke();
-
             receiveBuffer.DoReset();
             sendBuffer.DoReset();
+
+            onConnected.Invoke();
 
             DoStartSendTask();
             DoStartReceiveTask();
@@ -216,7 +216,7 @@ namespace UniFramework.Utils.Network
                             // LastIndex 60, the receive may fill 40 bytes.
                             int lastLength = this.receiveBuffer.ChunkSize - this.receiveBuffer.LastIndex;
                             this.receiveArgs.SetBuffer(this.receiveBuffer.Last, this.receiveBuffer.LastIndex, lastLength);
-                            this.socket.ReceiveAsync(receiveArgs);
+                            if (!this.socket.ReceiveAsync(receiveArgs)) OnComplete(this.socket, receiveArgs);
                         }
                     }
                     catch (Exception aException)
@@ -326,7 +326,7 @@ namespace UniFramework.Utils.Network
                                 }
                                 int start = this.sendBuffer.FirstIndex;
                                 this.sendArgs.SetBuffer(this.sendBuffer.First, start, sendSize);
-                                this.socket.SendAsync(sendArgs);
+                                if (!this.socket.SendAsync(sendArgs)) OnComplete(this.socket, sendArgs);
                             }
                         }
                     }

@@ -1,0 +1,143 @@
+using System.Collections.Generic;
+using System.Linq;
+using BrickGame;
+using BrickGame.Battle;
+using Cysharp.Threading.Tasks;
+using UniFramework;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Game.Tests
+{
+    public class BattleTests
+    {
+        private readonly List<MapConst.MapStatus> m_Statuses = new List<MapConst.MapStatus>();
+
+        private int m_Energy;
+
+        private static BattleBase Battle => BattleFactory.CurrentBattle;
+
+        /// <summary>Boots the game to Home and taps the level button; returns once the first shot is awaited.</summary>
+        private void EnterLevel()
+        {
+            Harness.Reset();
+            Harness.StartGame();
+            Assert.True(EngineLoop.RunUntil(() => Object.FindObjectsByType<BrickGame.Common.LevelEnterButton>(FindObjectsSortMode.None).Any(), 20f));
+            GameEvent.AddEventListener<MapConst.MapStatus>(BattleEventStatus.MAP_STATUS_CHANGED, m_Statuses.Add);
+            m_Energy = DataManager.ItemDataTable.GetEnergyCount();
+            Tap(GameObject.Find("HomeView/SafeArea/Button_LevelEnter"));
+            WaitFor(MapConst.MapStatus.WaitForShot);
+        }
+
+        private static void Tap(GameObject button)
+        {
+            EventSystem.PointerDown(button, Vector2.zero);
+            EventSystem.PointerUp(button, Vector2.zero);
+            EventSystem.Click(button, Vector2.zero);
+        }
+
+        private void WaitFor(MapConst.MapStatus status) =>
+            Assert.True(EngineLoop.RunUntil(() => m_Statuses.LastOrDefault() == status, 20f), string.Join(",", m_Statuses));
+
+        /// <summary>A finger drag on the map view from below the shooter to the screen point over world (x, y).</summary>
+        private static void Shoot(float x, float y)
+        {
+            var map = GameObject.Find("BattleViewNormal/SafeArea/RawImage_MapView");
+            var vp = Battle.BattleScene.GetMapCamera().MapCamera.WorldToViewportPoint(new Vector3(x, y, 0));
+            var to = new Vector2(vp.x * Screen.width, vp.y * Screen.height);
+            EventSystem.PointerDown(map, to - new Vector2(0, 200));
+            EventSystem.BeginDrag(map, to - new Vector2(0, 100));
+            EventSystem.Drag(map, to);
+            EventSystem.EndDrag(map, to);
+            EventSystem.PointerUp(map, to);
+        }
+
+        private static Dictionary<string, MapEntity> Entities => Battle.BattleScene.GetController<MapEntityCtrl>().EntityDict;
+
+        [Fact]
+        public void ShotBreaksTargetWinsSavesLevelAndNextEntersLevel2()
+        {
+            EnterLevel();
+            Assert.Equal(1, Battle.Config.id);
+            Shoot(3.5f, 3f);
+            WaitFor(MapConst.MapStatus.BattleWin);
+            Assert.DoesNotContain("P3", Entities.Keys);
+            Assert.Equal(50, Entities["P0"].ItemCollider.HP);
+            Assert.Equal(2, DataManager.BattleDataTable.GetCurrMainLevel());
+            Assert.Equal(m_Energy + 1, DataManager.ItemDataTable.GetEnergyCount());
+            GameObject next = null;
+            Assert.True(EngineLoop.RunUntil(() => (next = GameObject.Find("BattleResultViewWin/SafeArea/Button_Next")) != null, 10f));
+            m_Statuses.Clear();
+            Tap(next);
+            WaitFor(MapConst.MapStatus.WaitForShot);
+            Assert.Equal(2, Battle.Config.id);
+            Assert.Equal(m_Energy, DataManager.ItemDataTable.GetEnergyCount());
+        }
+
+        [Fact]
+        public void LosingShowsReviveWindowAndOkRevives()
+        {
+            EnterLevel();
+            for (int round = 0; round < 2; round++)
+            {
+                m_Statuses.Clear();
+                Shoot(0.5f, 1.5f);
+                WaitFor(round == 0 ? MapConst.MapStatus.WaitForShot : MapConst.MapStatus.BattleFailed);
+            }
+            Assert.Equal(MapConst.BattleResult.Failed, Battle.DataSystem.GetData<BattleMapStateData>().battleResult);
+            var ok = GameObject.Find("BattleMapReCoverWindow/SafeArea/Image/Button_OK");
+            Assert.True(EngineLoop.RunUntil(() => (ok = GameObject.Find("BattleMapReCoverWindow/SafeArea/Image/Button_OK")) != null, 10f));
+            Assert.Equal("100", GameObject.Find("BattleMapReCoverWindow/SafeArea/Image/Button_OK/Text (TMP)_CoinCount").GetComponent<TMPro.TextMeshProUGUI>().text);
+            Tap(ok);
+            WaitFor(MapConst.MapStatus.WaitForShot);
+            Assert.Contains(MapConst.MapStatus.BattleRecover, m_Statuses);
+            Assert.Empty(Battle.BattleScene.GetController<MapEntityCtrl>().CheckLineUpperHaveBlock(1));
+        }
+    
+        [Fact]
+        public void EnergyCheckSpendsOneOrRefuses()
+        {
+            EnterLevel();
+            var items = DataManager.ItemDataTable;
+            items.DecreaseEnergy(items.GetEnergyCount());
+            Assert.Equal(LevelEnterRequireResult.LackOfEnergy, RequireLevelEnterLogic.CheckLevelEnter(Battle.Config));
+            Assert.Equal(0, items.GetEnergyCount());
+            items.IncreaseEnergy(1);
+            Assert.Equal(LevelEnterRequireResult.Success, RequireLevelEnterLogic.CheckLevelEnter(Battle.Config));
+            Assert.Equal(0, items.GetEnergyCount());
+        }
+
+        [Fact]
+        public void WinDataCountsKillAllPlacesAndKeepsOnlyRealTargets()
+        {
+            var places = new MapPlaceDTO();
+            foreach (var id in new[] { "P1", "P2" })
+                places.AddPlaceData(new PlaceData(new MapPlaceConfig { Id = id, EntityId = "E1", Pos = new SerializableVector2Int { x = int.Parse(id.Substring(1)) }, Size = new ListVector2Int { 1, 1 } }));
+            var allKill = new MapWinDTO();
+            allKill.Init(new MapWinConfig(true, new Dictionary<string, MapKillData>()), places);
+            Assert.Equal(2, allKill.KillList["E1"].KillNum);
+            var targeted = new MapWinDTO();
+            targeted.Init(new MapWinConfig(false, new Dictionary<string, MapKillData> { ["E1"] = new MapKillData { EntityId = "E1", KillNum = 1 }, ["blockId_2"] = new MapKillData { KillNum = 0 } }), places);
+            Assert.Equal(new[] { "E1" }, targeted.KillList.Keys);
+        }
+
+        [Fact]
+        public void RoundEndMoveBringsBlocksToBottomAndFails()
+        {
+            EnterLevel();
+            var ctrl = Battle.BattleScene.GetController<MapEntityCtrl>();
+            var check = Battle.GetLogic<BattleResultCheckLogic>();
+            check.CheckFailed();
+            Assert.Equal(MapConst.BattleResult.NoFinish, Battle.DataSystem.GetData<BattleMapStateData>().battleResult);
+            bool moved = false;
+            ctrl.EntityMoveDown(2, () => moved = true).Forget();
+            Assert.True(EngineLoop.RunUntil(() => moved, 5f));
+            Assert.Equal(0.5f, Entities["P3"].gameObject.transform.position.y, 3);
+            Assert.Equal(7, ctrl.CheckLineUpperHaveBlock(1).Count);
+            check.CheckFailed();
+            Assert.Equal(MapConst.BattleResult.Failed, Battle.DataSystem.GetData<BattleMapStateData>().battleResult);
+        }
+}
+}

@@ -1,0 +1,124 @@
+using System.Collections.Generic;
+using System.Linq;
+using BrickGame;
+using BrickGame.Gun;
+using GunAssembly;
+using UniFramework;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class GunTests
+    {
+        private const string Channels = "Assets/Res/Module/GunGame/Channel/";
+
+        private static List<WeaponState> Listen(string channel)
+        {
+            var heard = new List<WeaponState>();
+            ((WeaponStateDataEventChannelSO)AssetFiles.Load(Channels + channel, typeof(WeaponStateDataEventChannelSO))).OnEventRaised += heard.Add;
+            return heard;
+        }
+
+        private static GameObject View => Object.FindObjectOfType<TouchField>().gameObject;
+
+        private static void Tap(GameObject go)
+        {
+            Vector2 p = Camera.main.WorldToScreenPoint(go.GetComponent<Collider>().bounds.center);
+            EventSystem.PointerDown(View, p);
+            EventSystem.PointerUp(View, p);
+            EngineLoop.RunSeconds(1f);
+        }
+
+        private static GameObject Part(WeaponController w, string name) => w.WeaponParts.First(p => p.partName == name).gameObject;
+
+        /// <summary>Home → gun 10: taking it apart enters the rinse stage; the fire stage shoots the target; Close goes Home.</summary>
+        [Fact]
+        public void GunRepair_EntersStagesFiresAndLeavesToHome()
+        {
+            Harness.Reset();
+            Harness.StartGame();
+            EngineLoop.RunUntil(() => GameObject.Find("HomeView") != null, 20f);
+            EngineLoop.RunSeconds(1f);
+            var entered = Listen("StateSwitched.asset");
+            GameEvent.Send(LevelEvent.s_EnterGunRepair, new GunEnterData { weaponId = 10 });
+            EngineLoop.RunSeconds(3f);
+            var w = Object.FindObjectOfType<WeaponController>();
+            Assert.Equal(new[] { WeaponState.Disassemble }, entered);
+
+            foreach (var n in new[] { "Magazine", "Slide", "Barrel" }) Tap(Part(w, n));
+            Assert.Equal(WeaponState.Rinse, entered.Last());
+            Assert.Equal("0 / 3", GameObject.Find("Text (TMP)_ProgressNum").GetComponent<TMPro.TextMeshProUGUI>().text);
+
+            w.SwitchState(WeaponState.Fire);
+            EngineLoop.RunSeconds(0.5f);
+            var target = Object.FindObjectOfType<WeaponTarget>().GetComponent<Renderer>();
+            Tap(Part(w, "Slide"));
+            w.PlaySFX(0); // the Fire clip's animation event
+            Assert.Equal(99, w.CurrentAmmo);
+            Assert.Equal(6, w.AmmoInMag);
+            Assert.NotEqual(Color.white, target.material.color);
+
+            var close = GameObject.Find("Button_Close");
+            EventSystem.PointerDown(close, new Vector2(675, 1267));
+            EventSystem.PointerUp(close, new Vector2(675, 1267));
+            EventSystem.Click(close, new Vector2(675, 1267));
+            Assert.True(EngineLoop.RunUntil(() => GameObject.Find("HomeView") != null, 20f));
+            Assert.Null(Object.FindObjectOfType<WeaponController>());
+        }
+
+        private static WeaponController SpawnAlone(string gun)
+        {
+            Harness.Reset();
+            var cam = new GameObject("Main Camera") { tag = "MainCamera" };
+            cam.AddComponent<Camera>();
+            cam.transform.position = new Vector3(0, 0, -3);
+            var template = (GameObject)AssetFiles.Load($"Assets/Res/Module/GunGame/Weapon/{gun}.prefab", typeof(GameObject));
+            var black = new Texture2D(4, 4);
+            black.SetPixels(Enumerable.Repeat(Color.black, 16).ToArray());
+            black.Apply();
+            foreach (var omni in template.GetComponentsInChildren<TexExchangeOmni>(true)) omni.Brush = black;
+            return Object.Instantiate(template).transform.GetChild(1).GetComponent<WeaponController>();
+        }
+
+        /// <summary>A finished stage asks for the next stage its configuration lists (gun 7: Disassemble then Rinse).</summary>
+        [Fact]
+        public void FinishedStage_RequestsNextStageOfConfiguration()
+        {
+            var w = SpawnAlone("Gun_M4");
+            var requested = Listen("StateRequest.asset");
+            w.SwitchState(WeaponState.Disassemble);
+            foreach (var n in new[] { "Barrel", "Magazine", "Slide", "Barrel" })
+            {
+                GameEvent.Send(GunInputEvent.ON_WORLD_CLICK, Part(w, n));
+                EngineLoop.RunSeconds(0.2f);
+            }
+            Assert.Equal(new[] { WeaponState.Rinse }, requested);
+        }
+
+        /// <summary>A part is painted only once its coverage reaches the finish percent (75): 2 of 3 samples is not enough.</summary>
+        [Fact]
+        public void Paint_FinishesPartOnlyAtThresholdCoverage()
+        {
+            var w = SpawnAlone("Gun_M1911");
+            var progress = new List<int>();
+            GameEvent.AddEventListener<PartRepairUIData>(GunEvent.UPDATE_PROGRESS, d => progress.Add(d.progress));
+            w.SwitchState(WeaponState.Sand);
+            var slide = Part(w, "Slide");
+            var mesh = slide.GetComponentInChildren<MeshFilter>().mesh;
+            mesh.uv = new[] { new Vector2(0.5f, 0.42f), new Vector2(0.49f, 0.42f), new Vector2(0.1f, 0.1f) };
+            GameEvent.Send(GunInputEvent.ON_WORLD_CLICK, slide);
+            var drag = new TouchData { NormalizedPosition = Camera.main.WorldToScreenPoint(slide.transform.position) };
+            GameEvent.Send(GunInputEvent.ON_DRAGGING, drag);
+            EngineLoop.RunSeconds(5f);
+            Assert.Equal(new[] { 0 }, progress);
+
+            mesh.uv = new[] { new Vector2(0.5f, 0.42f), new Vector2(0.49f, 0.42f) };
+            GameEvent.Send(GunInputEvent.ON_DRAGGING, drag);
+            EngineLoop.RunSeconds(5f);
+            Assert.Equal(new[] { 0, 1 }, progress);
+        }
+    }
+}
