@@ -15,7 +15,7 @@ namespace UniFramework.Utils
         HOUR,
         DAY,
         /// <summary>
-        /// The delay is taken as milliseconds, as given (it does not mean "fire at once").
+        /// The delay is given in milliseconds (PurchaseTaskMgr's polls).
         /// </summary>
         RIGHT_NOW,
     }

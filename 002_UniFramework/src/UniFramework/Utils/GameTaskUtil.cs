@@ -133,6 +133,7 @@ namespace UniFramework.Utils
                 case PeTimeEnum.DAY:
                     delay = delay * 1000f * 60f * 60f * 24f;
                     break;
+                case PeTimeEnum.RIGHT_NOW:
                 case PeTimeEnum.MILLISECOND:
                     break;
                 default:
