@@ -20,11 +20,13 @@ namespace Game.Tests
         private static BattleBase Battle => BattleFactory.CurrentBattle;
 
         /// <summary>Boots the game to Home and taps the level button; returns once the first shot is awaited.</summary>
-        private void EnterLevel()
+        private void EnterLevel(int level = 1)
         {
             Harness.Reset();
             Harness.StartGame();
             Assert.True(EngineLoop.RunUntil(() => Object.FindObjectsByType<BrickGame.Common.LevelEnterButton>(FindObjectsSortMode.None).Any(), 20f));
+            for (int won = 1; won < level; won++) DataManager.BattleDataTable.OnBattleWin(won);
+            GameEvent.Send(NoticeConst.MAP_CURR_LEVEL_CHANGE);
             GameEvent.AddEventListener<MapConst.MapStatus>(BattleEventStatus.MAP_STATUS_CHANGED, m_Statuses.Add);
             m_Energy = DataManager.ItemDataTable.GetEnergyCount();
             Tap(GameObject.Find("HomeView/SafeArea/Button_LevelEnter"));
@@ -74,6 +76,29 @@ namespace Game.Tests
             WaitFor(MapConst.MapStatus.WaitForShot);
             Assert.Equal(2, Battle.Config.id);
             Assert.Equal(m_Energy, DataManager.ItemDataTable.GetEnergyCount());
+        }
+
+        [Fact]
+        public void WinningFirstMapOfTwoMapLevelGoesOnToSecondMapAndItsWinWinsTheLevel()
+        {
+            EnterLevel(2);
+            var level = Battle.DataSystem.GetData<BattleLevelData>();
+            for (int shot = 0; shot < 3 && !m_Statuses.Contains(MapConst.MapStatus.BattleWin); shot++)
+            {
+                Shoot(3.5f, 3f);
+                Assert.True(EngineLoop.RunUntil(() => m_Statuses.LastOrDefault() is MapConst.MapStatus.WaitForShot or MapConst.MapStatus.BattleWin, 20f));
+            }
+            m_Statuses.Clear();
+            WaitFor(MapConst.MapStatus.WaitForShot);
+            Assert.Equal(MapConst.MapStatus.Prepare, m_Statuses[0]);
+            Assert.Equal(2, level.GetCurLevelIndex());
+            Assert.Equal(2, DataManager.BattleDataTable.GetCurrMainLevel());
+            Assert.Equal(2, Entities["P3"].ItemCollider.HP);
+            Assert.Null(GameObject.Find("BattleResultViewWin"));
+            Shoot(3.5f, 3f);
+            WaitFor(MapConst.MapStatus.BattleWin);
+            Assert.Equal(3, DataManager.BattleDataTable.GetCurrMainLevel());
+            Assert.True(EngineLoop.RunUntil(() => GameObject.Find("BattleResultViewWin/SafeArea/Button_Next") != null, 10f));
         }
 
         [Fact]

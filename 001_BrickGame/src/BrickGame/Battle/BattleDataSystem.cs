@@ -1,3 +1,4 @@
+using Cysharp.Threading.Tasks;
 using UniFramework;
 
 
@@ -56,8 +57,17 @@ namespace BrickGame.Battle
             BattleLevelData.StartFirstStage();
         }
         
+        /// <summary>
+        /// A new stage starts unfinished with no kills counted, on the stage's own map.
+        /// </summary>
         private void OnBattleLevelStageChange()
         {
+            BattleMapStateData.SetBattleResult(MapConst.BattleResult.NoFinish);
+            BattleMapEntityData.DieItemDict.Clear();
+            BattleMapEntityData.DieTypeItemDict.Clear();
+            BattleMapEntityData.DieTargetGroupIdItemDict.Clear();
+            BattleMapEntityData.DieBlockIdItemDict.Clear();
+            ((BattleNormal)m_Battle).ChangeStage().Forget();
         }
 
         /// <summary>

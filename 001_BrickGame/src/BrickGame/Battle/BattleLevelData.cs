@@ -107,11 +107,11 @@ namespace BrickGame.Battle
         }
 
         /// <summary>
-        /// Always returns true.
+        /// True once the current stage is the level's last map.
         /// </summary>
         public bool CheckLevelFinish()
         {
-            return true;
+            return m_CurStageIndex >= m_MapLevelArray.Count;
         }
 
         /// <summary>

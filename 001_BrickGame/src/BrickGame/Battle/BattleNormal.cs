@@ -134,6 +134,27 @@ namespace BrickGame.Battle
             m_ConfigSystem.InitSave(saveConfig);
         }
 
+        /// <summary>
+        /// Loads the current stage's map into the running scene, hands the logics its data and
+        /// starts it again from Prepare.
+        /// </summary>
+        public async UniTask ChangeStage()
+        {
+            await UniTask.Yield();
+            await LoadMapConfig();
+            m_DataSystem.RemoveData<MapEntityDTO>();
+            m_DataSystem.RemoveData<MapPlaceDTO>();
+            m_DataSystem.RemoveData<MapConstDTO>();
+            m_DataSystem.RemoveData<MapWinDTO>();
+            ((MapMainScene)BattleScene).ReloadMap();
+            GetLogic<MapBallLogic>().OnBattleInitSuccess();
+            GetLogic<BattleShotLogic>().OnBattleInitSuccess();
+            GetLogic<BattleSpeedUpLogic>().OnBattleInitSuccess();
+            GetLogic<MapEntityDynamicHPLogic>().OnBattleInitSuccess();
+            GetLogic<BattleResultCheckLogic>().OnBattleInitFinished();
+            GetLogic<BattleStatusLogic>().OnBattleInitFinished();
+        }
+
         public override BattleMapConfig GetCurrentMapConfig()
         {
             // Depends on m_DataSystem and m_ConfigSystem already being initialised.

@@ -23,7 +23,12 @@ namespace BrickGame.Battle
         {
             m_MapStateData = Battle.DataSystem.GetData<BattleMapStateData>();
             m_LevelData = Battle.DataSystem.GetData<BattleLevelData>();
-           
+            // A won stage that is not the level's last map goes on to the next map.
+            if (!m_LevelData.CheckLevelFinish())
+            {
+                m_LevelData.EnterNextStage();
+                return;
+            }
             OnLevelFinished();
             DataManager.ItemDataTable.IncreaseEnergy(1);
             GameEvent.Send(NoticeConst.MAP_BATTLE_FINISH, m_MapStateData.battleResult);

@@ -118,6 +118,15 @@ namespace BrickGame.Battle
             OnEntityInitComplete();
         }
 
+        /// <summary>
+        /// Swaps in the map of the config now held, keeping the scene, walls and camera.
+        /// </summary>
+        public void ReloadMap()
+        {
+            InitConfig();
+            InitMapEntity(GetController<MapEntityCtrl>());
+        }
+
         private void OnEntityInitComplete()
         {
         }
