@@ -56,7 +56,6 @@ namespace Game.Tests
             EngineLoop.RunSeconds(0.5f);
             var target = Object.FindObjectOfType<WeaponTarget>().GetComponent<Renderer>();
             Tap(Part(w, "Slide"));
-            w.PlaySFX(0); // the Fire clip's animation event
             Assert.Equal(99, w.CurrentAmmo);
             Assert.Equal(6, w.AmmoInMag);
             Assert.NotEqual(Color.white, target.material.color);

@@ -1,7 +1,9 @@
 // Stand-in for Unity's Animator, Animation, AnimatorStateInfo, AnimatorClipInfo, RuntimeAnimatorController and
 // AnimationClip (UnityEngine animation module), written from the project's callers. The Animator records the state it
 // is told to play; the state's time follows the simulated Time while the Animator is enabled (times speed), and a state
-// counts as finished once its length (its clip's length, 0 s unless set) has passed.
+// counts as finished once its length (its clip's length, 0 s unless set) has passed. What the controller's clips would
+// give, a state's length and its animation events, is declared as data on the component (m_States); as the played
+// state's time passes an event's time, frame by frame, the event is sent to the GameObject (SendMessage), as Unity does.
 using System;
 using System.Collections.Generic;
 
@@ -55,6 +57,24 @@ namespace UnityEngine
         public float weight => 1f;
     }
 
+    [Serializable]
+    public class AnimatorStateClip
+    {
+        public string state;
+        public float length;
+        public List<AnimatorStateEvent> events = new List<AnimatorStateEvent>();
+    }
+
+    // One parameter is given, as the receiving method takes it.
+    [Serializable]
+    public class AnimatorStateEvent
+    {
+        public float time;
+        public string functionName, stringParameter;
+        public int? intParameter;
+        public float? floatParameter;
+    }
+
     public enum AnimatorCullingMode { AlwaysAnimate = 0, CullUpdateTransforms = 1, CullCompletely = 2 }
     public enum AnimatorUpdateMode { Normal = 0, AnimatePhysics = 1, UnscaledTime = 2 }
 
@@ -66,6 +86,28 @@ namespace UnityEngine
             public float Time;          // seconds into the state
             public float StartNormalized; // normalized time the state was started at
             public float Weight = 1f;
+            public float Fired;         // the time up to which its events have been sent
+        }
+
+        [SerializeField] private List<AnimatorStateClip> m_States = new List<AnimatorStateClip>();
+        private static readonly List<Animator> s_WithEvents = new List<Animator>();
+        static Animator() => EngineLoop.AddHook(LoopPhase.Update, () =>
+        {
+            s_WithEvents.RemoveAll(a => !a);
+            foreach (var a in s_WithEvents.ToArray()) a.SendEvents();
+        });
+
+        private void SendEvents()
+        {
+            Sync();
+            foreach (var s in new List<LayerState>(m_Layers.Values))
+            {
+                float from = s.Fired;
+                s.Fired = s.Time;
+                foreach (var e in m_States.Find(c => c.state == s.Name)?.events ?? new List<AnimatorStateEvent>())
+                    if (e.time >= from && e.time < s.Time)
+                        gameObject.SendMessage(e.functionName, (object)e.stringParameter ?? e.floatParameter ?? (object)e.intParameter);
+            }
         }
 
         [SerializeField] private RuntimeAnimatorController m_Controller;
@@ -113,7 +155,7 @@ namespace UnityEngine
         private float LengthOf(string state)
         {
             var clip = m_Controller != null && state != null ? m_Controller.FindClip(state) : null;
-            return clip != null ? clip.length : 0f;
+            return clip != null ? clip.length : m_States.Find(c => c.state == state)?.length ?? 0f;
         }
 
         private LayerState Layer(int layer)
@@ -133,14 +175,15 @@ namespace UnityEngine
             s.Name = stateName;
             if (!float.IsNegativeInfinity(normalizedTime))
             {
-                s.Time = normalizedTime * LengthOf(stateName);
+                s.Fired = s.Time = normalizedTime * LengthOf(stateName);
                 s.StartNormalized = normalizedTime;
             }
             else if (!same)
             {
-                s.Time = 0f;
+                s.Fired = s.Time = 0f;
                 s.StartNormalized = 0f;
             }
+            if (m_States.Count > 0 && !s_WithEvents.Contains(this)) s_WithEvents.Add(this);
         }
         public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity) => Play(NameOfHash(stateNameHash), layer, normalizedTime);
 
@@ -149,8 +192,9 @@ namespace UnityEngine
             Sync();
             var s = Layer(layer);
             s.Name = stateName;
-            s.Time = fixedTime;
+            s.Fired = s.Time = fixedTime;
             s.StartNormalized = 0f;
+            if (m_States.Count > 0 && !s_WithEvents.Contains(this)) s_WithEvents.Add(this);
         }
 
         // Transitions are not blended: the new state starts at once.
