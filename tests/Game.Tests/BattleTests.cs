@@ -122,15 +122,21 @@ namespace Game.Tests
         }
     
         [Fact]
-        public void EnergyCheckSpendsOneOrRefuses()
+        public void ReplayWithoutEnergyIsRefusedAndWithEnergySpendsOne()
         {
             EnterLevel();
             var items = DataManager.ItemDataTable;
             items.DecreaseEnergy(items.GetEnergyCount());
-            Assert.Equal(LevelEnterRequireResult.LackOfEnergy, RequireLevelEnterLogic.CheckLevelEnter(Battle.Config));
-            Assert.Equal(0, items.GetEnergyCount());
+            var battle = Battle;
+            m_Statuses.Clear();
+            GameEvent.Send(LevelEvent.s_EnterBattle, battle.Config);
+            EngineLoop.RunSeconds(2f);
+            Assert.Same(battle, Battle);
+            Assert.Empty(m_Statuses);
             items.IncreaseEnergy(1);
-            Assert.Equal(LevelEnterRequireResult.Success, RequireLevelEnterLogic.CheckLevelEnter(Battle.Config));
+            GameEvent.Send(LevelEvent.s_EnterBattle, battle.Config);
+            WaitFor(MapConst.MapStatus.WaitForShot);
+            Assert.NotSame(battle, Battle);
             Assert.Equal(0, items.GetEnergyCount());
         }
 
