@@ -187,23 +187,6 @@ namespace UniFramework
 			}
 		}
 
-		/// <summary>
-		/// Open windows (loaded, not closed), bottom first.
-		/// </summary>
-		public List<UIWindow> GetOpenWindows()
-		{
-			var result = new List<UIWindow>();
-			foreach (var window in m_Windows)
-			{
-				if (window.IsLoaded)
-				{
-					result.Add(window);
-				}
-			}
-
-			return result;
-		}
-
 		public T GetWindow<T>() where T : UIWindow
 		{
 			return GetWindow(typeof(T)) as T;

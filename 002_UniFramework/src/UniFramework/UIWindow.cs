@@ -127,11 +127,6 @@ namespace UniFramework
 		public object UserData { get; internal set; }
 
 		/// <summary>
-		/// 自定义数据集: all user data of the show call (never null).
-		/// </summary>
-		public object[] UserDatas { get; internal set; } = Array.Empty<object>();
-
-		/// <summary>
 		/// 窗口名称 (also the name of its GameObject)
 		/// </summary>
 		public string WindowName => GetType().Name;
@@ -151,11 +146,6 @@ namespace UniFramework
 		/// True once the prefab is loaded and the window created, until it is closed.
 		/// </summary>
 		public bool IsLoaded => !IsLoading && !IsClosed && gameObject != null;
-
-		/// <summary>
-		/// 是否可见
-		/// </summary>
-		public bool Visible => IsLoaded && gameObject.activeSelf;
 
 		internal bool IsLoading;
 		internal bool IsClosed;
@@ -214,8 +204,7 @@ namespace UniFramework
 
 		internal void InternalSetUserDatas(object[] userDatas)
 		{
-			UserDatas = userDatas ?? Array.Empty<object>();
-			UserData = UserDatas.Length > 0 ? UserDatas[0] : null;
+			UserData = userDatas != null && userDatas.Length > 0 ? userDatas[0] : null;
 		}
 
 		/// <summary>
