@@ -122,6 +122,31 @@ namespace Game.Tests
         }
     
         [Fact]
+        public void RecallButtonEndsTheVolley()
+        {
+            EnterLevel();
+            m_Statuses.Clear();
+            Shoot(0.5f, 1.5f);
+            WaitFor(MapConst.MapStatus.BallRunning);
+            Tap(GameObject.Find("BattleViewNormal/SafeArea/BottomUI/RectTransform_BallRunPanel/Button_Recover"));
+            Assert.True(EngineLoop.RunUntil(() => m_Statuses.Contains(MapConst.MapStatus.RoundEnd), 0.5f), string.Join(",", m_Statuses));
+            Assert.DoesNotContain(Battle.BattleScene.GetController<MapBallItemController>().BallList, b => b.RB.simulated);
+        }
+
+        [Fact]
+        public void FlyingBallsSpeedUpAfterTheWait()
+        {
+            EnterLevel(3);
+            var consts = Battle.DataSystem.GetData<MapConstDTO>();
+            Shoot(0.5f, 1.5f);
+            WaitFor(MapConst.MapStatus.BallSpeedUp);
+            EngineLoop.Frame();
+            var flying = Battle.BattleScene.GetController<MapBallItemController>().BallList.Where(b => b.RB.simulated).ToList();
+            Assert.NotEmpty(flying);
+            Assert.All(flying, b => Assert.Equal(consts.BallSpeed * consts.BallSpeedUp, b.RB.linearVelocity.magnitude, 1));
+        }
+
+        [Fact]
         public void ReplayWithoutEnergyIsRefusedAndWithEnergySpendsOne()
         {
             EnterLevel();
