@@ -32,28 +32,6 @@ namespace UniFramework
 			m_EventType = eventType;
 		}
 
-		public int EventType => m_EventType;
-
-		/// <summary>
-		/// Number of live handlers.
-		/// </summary>
-		public int Count
-		{
-			get
-			{
-				int count = 0;
-				foreach (var handler in m_Handlers)
-				{
-					if (handler != null)
-					{
-						count++;
-					}
-				}
-
-				return count;
-			}
-		}
-
 		/// <summary>
 		/// 添加注册委托
 		/// A null or already added handler is refused with false.
@@ -105,206 +83,53 @@ namespace UniFramework
 		/// <summary>
 		/// 回调调用
 		/// </summary>
-		public void Callback()
-		{
-			int count = BeginDispatch();
-			try
-			{
-				for (int i = 0; i < count; i++)
-				{
-					if (m_Handlers[i] is Action action)
-					{
-						Invoke(action);
-					}
-				}
-			}
-			finally
-			{
-				EndDispatch();
-			}
-		}
+		public void Callback() => Dispatch<Action>(h => h());
 
-		public void Callback<TArg1>(TArg1 arg1)
-		{
-			int count = BeginDispatch();
-			try
-			{
-				for (int i = 0; i < count; i++)
-				{
-					if (m_Handlers[i] is Action<TArg1> action)
-					{
-						Invoke(action, arg1);
-					}
-				}
-			}
-			finally
-			{
-				EndDispatch();
-			}
-		}
+		public void Callback<TArg1>(TArg1 arg1) => Dispatch<Action<TArg1>>(h => h(arg1));
 
-		public void Callback<TArg1, TArg2>(TArg1 arg1, TArg2 arg2)
-		{
-			int count = BeginDispatch();
-			try
-			{
-				for (int i = 0; i < count; i++)
-				{
-					if (m_Handlers[i] is Action<TArg1, TArg2> action)
-					{
-						Invoke(action, arg1, arg2);
-					}
-				}
-			}
-			finally
-			{
-				EndDispatch();
-			}
-		}
+		public void Callback<TArg1, TArg2>(TArg1 arg1, TArg2 arg2) => Dispatch<Action<TArg1, TArg2>>(h => h(arg1, arg2));
 
 		public void Callback<TArg1, TArg2, TArg3>(TArg1 arg1, TArg2 arg2, TArg3 arg3)
-		{
-			int count = BeginDispatch();
-			try
-			{
-				for (int i = 0; i < count; i++)
-				{
-					if (m_Handlers[i] is Action<TArg1, TArg2, TArg3> action)
-					{
-						Invoke(action, arg1, arg2, arg3);
-					}
-				}
-			}
-			finally
-			{
-				EndDispatch();
-			}
-		}
+			=> Dispatch<Action<TArg1, TArg2, TArg3>>(h => h(arg1, arg2, arg3));
 
 		public void Callback<TArg1, TArg2, TArg3, TArg4>(TArg1 arg1, TArg2 arg2, TArg3 arg3, TArg4 arg4)
-		{
-			int count = BeginDispatch();
-			try
-			{
-				for (int i = 0; i < count; i++)
-				{
-					if (m_Handlers[i] is Action<TArg1, TArg2, TArg3, TArg4> action)
-					{
-						Invoke(action, arg1, arg2, arg3, arg4);
-					}
-				}
-			}
-			finally
-			{
-				EndDispatch();
-			}
-		}
+			=> Dispatch<Action<TArg1, TArg2, TArg3, TArg4>>(h => h(arg1, arg2, arg3, arg4));
 
 		public void Callback<TArg1, TArg2, TArg3, TArg4, TArg5>(TArg1 arg1, TArg2 arg2, TArg3 arg3, TArg4 arg4, TArg5 arg5)
-		{
-			int count = BeginDispatch();
-			try
-			{
-				for (int i = 0; i < count; i++)
-				{
-					if (m_Handlers[i] is Action<TArg1, TArg2, TArg3, TArg4, TArg5> action)
-					{
-						Invoke(action, arg1, arg2, arg3, arg4, arg5);
-					}
-				}
-			}
-			finally
-			{
-				EndDispatch();
-			}
-		}
+			=> Dispatch<Action<TArg1, TArg2, TArg3, TArg4, TArg5>>(h => h(arg1, arg2, arg3, arg4, arg5));
 
 		public void Callback<TArg1, TArg2, TArg3, TArg4, TArg5, TArg6>(TArg1 arg1, TArg2 arg2, TArg3 arg3, TArg4 arg4, TArg5 arg5, TArg6 arg6)
+			=> Dispatch<Action<TArg1, TArg2, TArg3, TArg4, TArg5, TArg6>>(h => h(arg1, arg2, arg3, arg4, arg5, arg6));
+
+		/// <summary>
+		/// Calls each handler of the delegate type TDelegate that was there when the dispatch began
+		/// (handlers added from here on lie past the count taken first). A throwing handler is
+		/// logged and the dispatch goes on to the next one.
+		/// </summary>
+		private void Dispatch<TDelegate>(Action<TDelegate> call) where TDelegate : Delegate
 		{
-			int count = BeginDispatch();
+			int count = m_Handlers.Count;
+			m_Depth++;
 			try
 			{
 				for (int i = 0; i < count; i++)
 				{
-					if (m_Handlers[i] is Action<TArg1, TArg2, TArg3, TArg4, TArg5, TArg6> action)
+					if (m_Handlers[i] is TDelegate handler)
 					{
-						Invoke(action, arg1, arg2, arg3, arg4, arg5, arg6);
+						try { call(handler); }
+						catch (Exception e) { Debug.LogException(e); }
 					}
 				}
 			}
 			finally
 			{
-				EndDispatch();
+				m_Depth--;
+				if (m_Depth == 0 && m_Dirty)
+				{
+					m_Handlers.RemoveAll(handler => handler == null);
+					m_Dirty = false;
+				}
 			}
-		}
-
-		/// <summary>
-		/// Handlers added from here on lie past the returned count, so this dispatch skips them.
-		/// </summary>
-		private int BeginDispatch()
-		{
-			m_Depth++;
-			return m_Handlers.Count;
-		}
-
-		private void EndDispatch()
-		{
-			m_Depth--;
-			if (m_Depth == 0 && m_Dirty)
-			{
-				m_Handlers.RemoveAll(handler => handler == null);
-				m_Dirty = false;
-			}
-		}
-
-		/// <summary>
-		/// A throwing handler is logged and the dispatch goes on to the next one.
-		/// </summary>
-		private void Invoke(Action action)
-		{
-			try { action(); }
-			catch (Exception e) { LogException(e); }
-		}
-
-		private void Invoke<TArg1>(Action<TArg1> action, TArg1 arg1)
-		{
-			try { action(arg1); }
-			catch (Exception e) { LogException(e); }
-		}
-
-		private void Invoke<TArg1, TArg2>(Action<TArg1, TArg2> action, TArg1 arg1, TArg2 arg2)
-		{
-			try { action(arg1, arg2); }
-			catch (Exception e) { LogException(e); }
-		}
-
-		private void Invoke<TArg1, TArg2, TArg3>(Action<TArg1, TArg2, TArg3> action, TArg1 arg1, TArg2 arg2, TArg3 arg3)
-		{
-			try { action(arg1, arg2, arg3); }
-			catch (Exception e) { LogException(e); }
-		}
-
-		private void Invoke<TArg1, TArg2, TArg3, TArg4>(Action<TArg1, TArg2, TArg3, TArg4> action, TArg1 arg1, TArg2 arg2, TArg3 arg3, TArg4 arg4)
-		{
-			try { action(arg1, arg2, arg3, arg4); }
-			catch (Exception e) { LogException(e); }
-		}
-
-		private void Invoke<TArg1, TArg2, TArg3, TArg4, TArg5>(Action<TArg1, TArg2, TArg3, TArg4, TArg5> action, TArg1 arg1, TArg2 arg2, TArg3 arg3, TArg4 arg4, TArg5 arg5)
-		{
-			try { action(arg1, arg2, arg3, arg4, arg5); }
-			catch (Exception e) { LogException(e); }
-		}
-
-		private void Invoke<TArg1, TArg2, TArg3, TArg4, TArg5, TArg6>(Action<TArg1, TArg2, TArg3, TArg4, TArg5, TArg6> action, TArg1 arg1, TArg2 arg2, TArg3 arg3, TArg4 arg4, TArg5 arg5, TArg6 arg6)
-		{
-			try { action(arg1, arg2, arg3, arg4, arg5, arg6); }
-			catch (Exception e) { LogException(e); }
-		}
-
-		private void LogException(Exception e)
-		{
-			Debug.LogException(e);
 		}
 	}
 }
