@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UniFramework.Utils;
 using UnityEngine;
 
@@ -70,12 +71,12 @@ namespace BrickGame.Battle
         public static string GetCollisionId(this Collision2D collision, out MapItemCollider item)
         {
             var component = collision.gameObject.GetComponent<MapItemCollider>();
-            // Blocks merged into the composite are hit through its owner: take the nearest block.
-            float nearest = float.MaxValue;
-            foreach (var child in component == null ? collision.gameObject.GetComponentsInChildren<MapItemCollider>() : new MapItemCollider[0])
+            if (component == null)
             {
-                float distance = Vector2.Distance(child.transform.position, collision.GetContact(0).point);
-                if (distance < nearest) { nearest = distance; component = child; }
+                // Blocks merged into the composite are hit through its owner: take the nearest block.
+                Vector2 point = collision.GetContact(0).point;
+                component = collision.gameObject.GetComponentsInChildren<MapItemCollider>()
+                    .OrderBy(child => Vector2.Distance(child.transform.position, point)).FirstOrDefault();
             }
 
             if (component != null)
