@@ -139,6 +139,13 @@ namespace Host
             return sb.ToString();
         }
 
+        /// <summary>A world point where the player sees it: the camera's viewport on the whole screen.</summary>
+        private static Vector2 OnScreen(Camera cam, Vector3 world)
+        {
+            var v = cam.WorldToViewportPoint(world);
+            return new Vector2(v.x * UnityEngine.Screen.width, v.y * UnityEngine.Screen.height);
+        }
+
         private static void Screen()
         {
             foreach (var window in Windows())
@@ -167,11 +174,25 @@ namespace Host
             }
             var cam = Camera.main;
             if (cam == null) return;
-            foreach (var col in UnityEngine.Object.FindObjectsOfType<Collider>().Where(c => c.enabled))
+            var seen = UnityEngine.Object.FindObjectsOfType<Collider>().Where(c => c.enabled).Where(c =>
             {
-                var v = cam.WorldToViewportPoint(col.bounds.center);
-                if (v.z <= 0 || v.x < 0 || v.x > 1 || v.y < 0 || v.y > 1) continue;
-                Console.WriteLine($"world {col.name} at ({v.x * UnityEngine.Screen.width:0},{v.y * UnityEngine.Screen.height:0})");
+                var v = cam.WorldToViewportPoint(c.bounds.center);
+                return v.z > 0 && v.x >= 0 && v.x <= 1 && v.y >= 0 && v.y <= 1;
+            }).ToList();
+            foreach (var col in seen)
+            {
+                // A name that several colliders share is told apart by its parent's (a part's "Slide/Mesh").
+                string name = seen.Count(c => c.name == col.name) > 1 && col.transform.parent != null ? col.transform.parent.name + "/" + col.name : col.name;
+                var b = col.bounds;
+                var at = OnScreen(cam, b.center);
+                Vector2 min = new Vector2(float.MaxValue, float.MaxValue), max = -min;
+                for (int i = 0; i < 8; i++)
+                {
+                    var p = OnScreen(cam, b.center + Vector3.Scale(b.extents, new Vector3((i & 1) * 2 - 1, (i & 2) - 1, (i & 4) / 2 - 1)));
+                    min = Vector2.Min(min, p);
+                    max = Vector2.Max(max, p);
+                }
+                Console.WriteLine($"world {name} at ({at.x:0},{at.y:0}) size {max.x - min.x:0}x{max.y - min.y:0}");
             }
         }
     }

@@ -148,7 +148,7 @@ namespace UnityEngine.StandIn
             return true;
         }
 
-        /// <summary>"#path" in the same file, "@address" of another file, a placeholder for art types; anything else for a non-art type is reported.</summary>
+        /// <summary>"#path" in the same file, "@address" of another file, a placeholder for art types (an object: its data set in place); anything else for a non-art type is reported.</summary>
         private static object ObjectReference(JToken token, Type type, Context ctx)
         {
             string s = token.Type == JTokenType.String ? (string)token : null;
@@ -157,6 +157,14 @@ namespace UnityEngine.StandIn
             {
                 try { return Load(s.Substring(1), type); }
                 catch (Exception e) { Debug.LogError($"{ctx.Address}: reference {s}: {e.Message}"); return null; }
+            }
+            if (token is JObject inline && IsArtType(type))
+            {
+                // Blank art given its plain data in place (a mesh's vertices and uv): a placeholder of its own.
+                var art = Blank(type);
+                art.name = ctx.Address + "." + type.Name;
+                SetFields(art, inline, ctx);
+                return art;
             }
             if (IsArtType(type) || type.IsAbstract && type.FullName == "UnityEngine.Texture")
                 return Load(string.IsNullOrEmpty(s) ? ctx.Address + "." + type.Name : s, type);

@@ -84,17 +84,21 @@ namespace UnityEngine.StandIn
             if (type.IsAbstract || type.FullName == "UnityEngine.Texture") type = FindType("UnityEngine.Texture2D") ?? type;
             string key = FullPath(address) + "|" + type.FullName;
             if (Cache.TryGetValue(key, out var cached)) return cached;
-            Object blank;
-            using (EngineLoop.AssetScope())
-            {
-                if (typeof(ScriptableObject).IsAssignableFrom(type)) blank = ScriptableObject.CreateInstance(type);
-                else if (type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
-                    blank = (Object)Activator.CreateInstance(type, true);
-                else blank = (Object)CreateWithDefaults(type);
-            }
+            var blank = Blank(type);
             blank.name = Path.GetFileNameWithoutExtension(address);
             Cache[key] = blank;
             return blank;
+        }
+
+        private static Object Blank(Type type)
+        {
+            using (EngineLoop.AssetScope())
+            {
+                if (typeof(ScriptableObject).IsAssignableFrom(type)) return ScriptableObject.CreateInstance(type);
+                if (type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+                    return (Object)Activator.CreateInstance(type, true);
+                return (Object)CreateWithDefaults(type);
+            }
         }
 
         private static object CreateWithDefaults(Type type)

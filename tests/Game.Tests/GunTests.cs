@@ -75,10 +75,6 @@ namespace Game.Tests
             cam.AddComponent<Camera>();
             cam.transform.position = new Vector3(0, 0, -3);
             var template = (GameObject)AssetFiles.Load($"Assets/Res/Module/GunGame/Weapon/{gun}.prefab", typeof(GameObject));
-            var black = new Texture2D(4, 4);
-            black.SetPixels(Enumerable.Repeat(Color.black, 16).ToArray());
-            black.Apply();
-            foreach (var omni in template.GetComponentsInChildren<TexExchangeOmni>(true)) omni.Brush = black;
             return Object.Instantiate(template).transform.GetChild(1).GetComponent<WeaponController>();
         }
 
@@ -97,7 +93,10 @@ namespace Game.Tests
             Assert.Equal(new[] { WeaponState.Rinse }, requested);
         }
 
-        /// <summary>A part is painted only once its coverage reaches the finish percent (75): 2 of 3 samples is not enough.</summary>
+        /// <summary>
+        /// A part is finished only once the brush strokes cover the finish percent (75) of its mesh's samples:
+        /// three of five rows (60%) are not enough, all five are.
+        /// </summary>
         [Fact]
         public void Paint_FinishesPartOnlyAtThresholdCoverage()
         {
@@ -106,17 +105,23 @@ namespace Game.Tests
             GameEvent.AddEventListener<PartRepairUIData>(GunEvent.UPDATE_PROGRESS, d => progress.Add(d.progress));
             w.SwitchState(WeaponState.Sand);
             var slide = Part(w, "Slide");
-            var mesh = slide.GetComponentInChildren<MeshFilter>().mesh;
-            mesh.uv = new[] { new Vector2(0.5f, 0.42f), new Vector2(0.49f, 0.42f), new Vector2(0.1f, 0.1f) };
             GameEvent.Send(GunInputEvent.ON_WORLD_CLICK, slide);
-            var drag = new TouchData { NormalizedPosition = Camera.main.WorldToScreenPoint(slide.transform.position) };
-            GameEvent.Send(GunInputEvent.ON_DRAGGING, drag);
-            EngineLoop.RunSeconds(5f);
+            var face = slide.GetComponent<Collider>().bounds;
+            void Stroke(params float[] vs)
+            {
+                foreach (var v in vs)
+                    foreach (var u in new[] { 0.125f, 0.5f, 0.875f })
+                    {
+                        var p = Camera.main.WorldToScreenPoint(face.min + Vector3.Scale(face.size, new Vector3(u, v, 0)));
+                        GameEvent.Send(GunInputEvent.ON_DRAGGING, new TouchData { NormalizedPosition = p });
+                    }
+                EngineLoop.RunSeconds(5f);
+            }
+
+            Stroke(0.25f, 0.5f, 0.75f);
             Assert.Equal(new[] { 0 }, progress);
 
-            mesh.uv = new[] { new Vector2(0.5f, 0.42f), new Vector2(0.49f, 0.42f) };
-            GameEvent.Send(GunInputEvent.ON_DRAGGING, drag);
-            EngineLoop.RunSeconds(5f);
+            Stroke(0.02f);
             Assert.Equal(new[] { 0, 1 }, progress);
         }
     }

@@ -92,8 +92,8 @@ namespace UnityEngine
         public int mipmapCount { get; private set; } = 1;
         public bool alphaIsTransparency { get; set; }
 
-        // Blank placeholder (1x1 white, as a missing texture samples in Unity) for loaders that create art by type.
-        public Texture2D() : this(1, 1, TextureFormat.RGBA32, false) { Fill(Color.white); }
+        // Blank placeholder (1x1, clear like an empty image) for loaders that create art by type.
+        public Texture2D() : this(1, 1, TextureFormat.RGBA32, false) { Fill(Color.clear); }
         public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
         {

@@ -63,7 +63,7 @@ namespace UnityEngine.EventSystems
         public bool IsPointerOverGameObject(int pointerId) { return s_Pointer != null && s_Pointer.pointerEnter != null; }
 
         // ---- Host pointer API: plays StandaloneInputModule's part for one touch (pointerId 0, left button). ----
-        // A tap is PointerDown, PointerUp, Click (Unity's order); a drag is PointerDown, BeginDrag, Drag..., EndDrag, PointerUp.
+        // A tap is PointerDown, PointerUp, Click (Unity's order); a drag is PointerDown, BeginDrag (with its first Drag), Drag..., EndDrag, PointerUp.
         // One PointerEventData is kept between calls as Unity's module does, so delta, pressPosition, pointerPress and dragging carry over.
 
         static PointerEventData s_Pointer;
@@ -189,6 +189,8 @@ namespace UnityEngine.EventSystems
                 e.pointerPress = null;
                 e.rawPointerPress = null;
             }
+            // Unity's module sends the first drag in the same frame as the begin.
+            ExecuteEvents.Execute(e.pointerDrag, e, ExecuteEvents.dragHandler);
         }
 
         public static void Drag(GameObject target, Vector2 screenPos)
