@@ -78,6 +78,24 @@ namespace Game.Tests
             Assert.Equal(m_Energy, DataManager.ItemDataTable.GetEnergyCount());
         }
 
+        /// <summary>A won level's Assemble leaves the battle for the repair of the gun its part belongs to (level 1's part 10001: gun 10).</summary>
+        [Fact]
+        public void WinAssembleEntersRepairOfTheLevelsGun()
+        {
+            EnterLevel();
+            Shoot(3.5f, 3f);
+            WaitFor(MapConst.MapStatus.BattleWin);
+            GameObject assemble = null;
+            Assert.True(EngineLoop.RunUntil(() => (assemble = GameObject.Find("BattleResultViewWin/SafeArea/Button_Assemble")) != null, 10f));
+            Tap(assemble);
+            GunAssembly.WeaponController weapon = null;
+            Assert.True(EngineLoop.RunUntil(() => (weapon = Object.FindObjectOfType<GunAssembly.WeaponController>()) != null, 20f));
+            Assert.Equal(GameState.Gun, Object.FindObjectOfType<GameApp>().GameStateMachine.CurrentStateName);
+            Assert.Equal("Gun_M1911(Clone)", weapon.transform.parent.name);
+            Assert.Null(Battle);
+            Assert.Null(GameObject.Find("BattleResultViewWin"));
+        }
+
         [Fact]
         public void WinningFirstMapOfTwoMapLevelGoesOnToSecondMapAndItsWinWinsTheLevel()
         {

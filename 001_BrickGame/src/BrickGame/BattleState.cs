@@ -1,5 +1,6 @@
 //加载关卡后，关卡开始之前的阶段
 using BrickGame.Battle;
+using BrickGame.Gun;
 using Cysharp.Threading.Tasks;
 using UniFramework;
 using UnityEngine;
@@ -86,9 +87,22 @@ namespace BrickGame
             BattleFactory.DisposeCurrentBattle();
         }
         
+        /// <summary>
+        /// Leaves the battle as RequireBackHome does, for the gun of the part this level awards,
+        /// handed over as Home hands a gun to GunState.
+        /// </summary>
+        private void RequireGunAssemble()
+        {
+            var part = ConfigMgr.GetConfigAccessor<GunAssembleConfigAccessor>().GetConfig(m_BattleEnterData.levelConfig.gun_part_id);
+            GameEvent.Send(LevelEvent.s_GunSelect, new GunEnterData { weaponId = part.gun_id });
+            m_StateMachine.ChangeState(GameState.Gun);
+            BattleFactory.DisposeCurrentBattle();
+        }
+
         private void RegisterEvents()
         {
             AddEventListener(NoticeConst.OPEN_MAP_LEVEL_MAIN,RequireBackHome);
+            AddEventListener(NoticeConst.LOAD_GUN_ASSEMBLY_SCENE,RequireGunAssemble);
             AddEventListener<BattleFullLevelConfig>(LevelEvent.s_EnterBattle,OnBattleEnterRequest);
         }
     }

@@ -248,6 +248,7 @@ namespace BrickGame.Battle
 
         private void EnterGunAssembleScene()
         {
+            UniFramework.GameModule.UI.CloseUI<BattleResultViewWin>();
             GameEvent.Send(NoticeConst.LOAD_GUN_ASSEMBLY_SCENE);
         }
     }
