@@ -20,7 +20,7 @@ namespace Game.Tests
         private static BattleBase Battle => BattleFactory.CurrentBattle;
 
         /// <summary>Boots the game to Home and taps the level button; returns once the first shot is awaited.</summary>
-        private void EnterLevel(int level = 1)
+        private void EnterLevel(int level = 1, System.Action atHome = null)
         {
             Harness.Reset();
             Harness.StartGame();
@@ -29,6 +29,7 @@ namespace Game.Tests
             GameEvent.Send(NoticeConst.MAP_CURR_LEVEL_CHANGE);
             GameEvent.AddEventListener<MapConst.MapStatus>(BattleEventStatus.MAP_STATUS_CHANGED, m_Statuses.Add);
             m_Energy = DataManager.ItemDataTable.GetEnergyCount();
+            atHome?.Invoke();
             Tap(GameObject.Find("HomeView/SafeArea/Button_LevelEnter"));
             WaitFor(MapConst.MapStatus.WaitForShot);
         }
@@ -94,6 +95,43 @@ namespace Game.Tests
             Assert.Equal("Gun_M1911(Clone)", weapon.transform.parent.name);
             Assert.Null(Battle);
             Assert.Null(GameObject.Find("BattleResultViewWin"));
+        }
+
+        /// <summary>With Music switched on, a battle's start plays its music and a block hit its sound; Music off in the settings window stops the music.</summary>
+        [Fact]
+        public void BattlePlaysMusicAndHitSoundsAndTheMusicSwitchStopsIt()
+        {
+            var console = System.Console.Out;
+            var printed = new System.IO.StringWriter();
+            System.Console.SetOut(printed);
+            try
+            {
+                void Music()
+                {
+                    Tap(GameObject.Find("HomeView/SafeArea/Button_Setting"));
+                    EngineLoop.RunSeconds(0.5f);
+                    Tap(GameObject.Find("SettingPopView/UISafeArea/Bg/Button_Music"));
+                    Tap(GameObject.Find("SettingPopView/UISafeArea/Bg/Button_CloseBtn"));
+                    EngineLoop.RunSeconds(0.5f);
+                }
+                EnterLevel(1, Music);
+                var music = Object.FindObjectOfType<AudioManager>().GetComponents<AudioSource>().Single(s => s.loop);
+                Assert.True(music.isPlaying);
+                Assert.Equal("BGM_Battle", music.clip.name);
+                Shoot(3.5f, 3f);
+                WaitFor(MapConst.MapStatus.BattleWin);
+                Assert.Contains("[Audio] play SFX_Block_Hit", printed.ToString());
+                GameObject home = null;
+                Assert.True(EngineLoop.RunUntil(() => (home = GameObject.Find("BattleResultViewWin/SafeArea/Button_Home")) != null, 10f));
+                Tap(home);
+                Assert.True(EngineLoop.RunUntil(() => GameObject.Find("HomeView/SafeArea/Button_Setting") != null, 10f));
+                Music();
+                Assert.False(music.isPlaying);
+            }
+            finally
+            {
+                System.Console.SetOut(console);
+            }
         }
 
         [Fact]

@@ -41,5 +41,13 @@ namespace BrickGame
             m_Dictionary.TryGetValue(id, out AudioConfig config);
             return config;
         }
+
+        /// <summary>
+        /// The row whose res_name is the key, as the click sounds name it; null when there is none.
+        /// </summary>
+        public AudioConfig GetConfig(string resName)
+        {
+            return m_ConfigData?.Find(config => config.res_name == resName);
+        }
     }
 }

@@ -23,6 +23,7 @@ namespace BrickGame {
             SingleInstance<DataManager>.Instance.Init();
             GameModule.Audio.MusicEnable = SingleInstance<DataManager>.Instance.GetData<SettingDataTable>().BgmOn;
             GameModule.Audio.SoundEnable = SingleInstance<DataManager>.Instance.GetData<SettingDataTable>().SoundOn;
+            SingleMonoInstance<AudioManager>.Instance.Init();
             SingleInstance<PublicUIEventManager>.Instance.Init();
             SingleMonoInstance<SDKManager>.Instance.Init();
             await UniTask.NextFrame();

@@ -1,6 +1,7 @@
 // Stand-in for Unity's AudioSource, AudioClip, AudioListener and UnityEngine.Audio's mixer types (UnityEngine audio
 // module), written from the project's callers. No sound is made: a source keeps its settings and counts as playing
-// until its clip's length has passed in simulated time (or forever when looping).
+// until its clip's length has passed in simulated time (or forever when looping). What starts and stops playing is
+// printed ("[Audio] play CLIP", with "loop" for a looping source, and "[Audio] stop CLIP").
 using System.Collections.Generic;
 using UnityEngine.Audio;
 
@@ -82,12 +83,26 @@ namespace UnityEngine
             if (m_PlayOnAwake && m_Clip != null) Play();
         }
 
-        public void Play() { m_Playing = m_Clip != null; m_Paused = false; m_StartTime = Time.time; }
+        public void Play()
+        {
+            m_Playing = m_Clip != null; m_Paused = false; m_StartTime = Time.time;
+            if (m_Playing) System.Console.Out.WriteLine($"[Audio] play {m_Clip.name}{(m_Loop ? " loop" : "")}");
+        }
         public void Play(ulong delay) => Play();
         public void PlayDelayed(float delay) { Play(); m_StartTime += delay; }
         public void PlayOneShot(AudioClip clip) => PlayOneShot(clip, 1f);
-        public void PlayOneShot(AudioClip clip, float volumeScale) { if (clip != null) m_OneShots.Add((clip, Time.time)); }
-        public void Stop() { m_Playing = false; m_Paused = false; m_OneShots.Clear(); }
+        public void PlayOneShot(AudioClip clip, float volumeScale)
+        {
+            if (clip == null) return;
+            m_OneShots.Add((clip, Time.time));
+            System.Console.Out.WriteLine($"[Audio] play {clip.name}");
+        }
+        public void Stop()
+        {
+            if (m_Playing && m_Clip != null && (m_Loop || (Time.time - m_StartTime) * System.Math.Abs(m_Pitch) < m_Clip.length))
+                System.Console.Out.WriteLine($"[Audio] stop {m_Clip.name}");
+            m_Playing = false; m_Paused = false; m_OneShots.Clear();
+        }
         public void Pause() { if (m_Playing && !m_Paused) { m_Paused = true; m_PausedAt = Time.time; } }
         public void UnPause() { if (m_Paused) { m_Paused = false; m_StartTime += Time.time - m_PausedAt; } }
 
