@@ -146,6 +146,10 @@ namespace Host
             return new Vector2(v.x * UnityEngine.Screen.width, v.y * UnityEngine.Screen.height);
         }
 
+        /// <summary>Its name, told apart by its parent's where others listed share it (a part's "Slide/Mesh").</summary>
+        private static string Named(Component c, System.Collections.Generic.IEnumerable<Component> listed) =>
+            listed.Count(o => o.name == c.name) > 1 && c.transform.parent != null ? c.transform.parent.name + "/" + c.name : c.name;
+
         private static void Screen()
         {
             foreach (var window in Windows())
@@ -172,6 +176,36 @@ namespace Host
                     }
                 }
             }
+            // What each camera that renders into a RawImage of an open window shows, where that RawImage shows it.
+            foreach (var view in Windows().SelectMany(w => w.GetComponentsInChildren<RawImage>()).Where(r => r.texture != null))
+            {
+                var rt = view.rectTransform;
+                Vector2 from = RectTransformUtility.WorldToScreenPoint(null, rt.TransformPoint(rt.rect.min));
+                Vector2 to = RectTransformUtility.WorldToScreenPoint(null, rt.TransformPoint(rt.rect.max));
+                foreach (var viewCam in UnityEngine.Object.FindObjectsOfType<Camera>().Where(c => c.targetTexture == view.texture))
+                {
+                    Vector2? Shown(Vector3 world, bool inView = true)
+                    {
+                        var v = viewCam.WorldToViewportPoint(world);
+                        return v.z > 0 && (!inView || v.x >= 0 && v.x <= 1 && v.y >= 0 && v.y <= 1) ? from + Vector2.Scale(to - from, v) : null;
+                    }
+                    // A collider's centre may lie beyond the image (a wall outside the map), a text's not.
+                    var colliders = UnityEngine.Object.FindObjectsOfType<Collider2D>()
+                        .Where(c => c.enabled && (viewCam.cullingMask & (1 << c.gameObject.layer)) != 0 && Shown(c.transform.TransformPoint(c.offset), false) != null).ToList();
+                    foreach (var col in colliders)
+                    {
+                        var p = Shown(col.transform.TransformPoint(col.offset), false).Value;
+                        Console.WriteLine($"map {Named(col, colliders)} at ({p.x:0},{p.y:0})");
+                    }
+                    var texts = UnityEngine.Object.FindObjectsOfType<Graphic>()
+                        .Where(g => (g is TMP_Text || g is Text) && !g.transform.IsChildOf(GameModule.UI.Root) && Shown(g.transform.position) != null).ToList();
+                    foreach (var text in texts)
+                    {
+                        var p = Shown(text.transform.position).Value;
+                        Console.WriteLine($"map text {Named(text, texts)}: \"{(text as TMP_Text)?.text ?? ((Text)text).text}\" at ({p.x:0},{p.y:0})");
+                    }
+                }
+            }
             var cam = Camera.main;
             if (cam == null) return;
             var seen = UnityEngine.Object.FindObjectsOfType<Collider>().Where(c => c.enabled).Where(c =>
@@ -181,8 +215,7 @@ namespace Host
             }).ToList();
             foreach (var col in seen)
             {
-                // A name that several colliders share is told apart by its parent's (a part's "Slide/Mesh").
-                string name = seen.Count(c => c.name == col.name) > 1 && col.transform.parent != null ? col.transform.parent.name + "/" + col.name : col.name;
+                string name = Named(col, seen);
                 var b = col.bounds;
                 var at = OnScreen(cam, b.center);
                 Vector2 min = new Vector2(float.MaxValue, float.MaxValue), max = -min;
