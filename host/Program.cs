@@ -139,11 +139,15 @@ namespace Host
             return sb.ToString();
         }
 
-        /// <summary>A world point where the player sees it: the camera's viewport on the whole screen.</summary>
-        private static Vector2 OnScreen(Camera cam, Vector3 world)
+        /// <summary>Where the player sees a world point when the camera's image fills the screen rectangle from..to.</summary>
+        private static Vector2 OnScreen(Camera cam, Vector2 from, Vector2 to, Vector3 world) =>
+            from + Vector2.Scale(to - from, cam.WorldToViewportPoint(world));
+
+        /// <summary>Whether a world point lies in front of the camera and, unless only that is asked, inside its image.</summary>
+        private static bool Seen(Camera cam, Vector3 world, bool inImage = true)
         {
             var v = cam.WorldToViewportPoint(world);
-            return new Vector2(v.x * UnityEngine.Screen.width, v.y * UnityEngine.Screen.height);
+            return v.z > 0 && (!inImage || v.x >= 0 && v.x <= 1 && v.y >= 0 && v.y <= 1);
         }
 
         /// <summary>Its name, told apart by its parent's where others listed share it (a part's "Slide/Mesh").</summary>
@@ -184,44 +188,36 @@ namespace Host
                 Vector2 to = RectTransformUtility.WorldToScreenPoint(null, rt.TransformPoint(rt.rect.max));
                 foreach (var viewCam in UnityEngine.Object.FindObjectsOfType<Camera>().Where(c => c.targetTexture == view.texture))
                 {
-                    Vector2? Shown(Vector3 world, bool inView = true)
-                    {
-                        var v = viewCam.WorldToViewportPoint(world);
-                        return v.z > 0 && (!inView || v.x >= 0 && v.x <= 1 && v.y >= 0 && v.y <= 1) ? from + Vector2.Scale(to - from, v) : null;
-                    }
                     // A collider's centre may lie beyond the image (a wall outside the map), a text's not.
                     var colliders = UnityEngine.Object.FindObjectsOfType<Collider2D>()
-                        .Where(c => c.enabled && (viewCam.cullingMask & (1 << c.gameObject.layer)) != 0 && Shown(c.transform.TransformPoint(c.offset), false) != null).ToList();
+                        .Where(c => c.enabled && (viewCam.cullingMask & (1 << c.gameObject.layer)) != 0 && Seen(viewCam, c.transform.TransformPoint(c.offset), false)).ToList();
                     foreach (var col in colliders)
                     {
-                        var p = Shown(col.transform.TransformPoint(col.offset), false).Value;
+                        var p = OnScreen(viewCam, from, to, col.transform.TransformPoint(col.offset));
                         Console.WriteLine($"map {Named(col, colliders)} at ({p.x:0},{p.y:0})");
                     }
                     var texts = UnityEngine.Object.FindObjectsOfType<Graphic>()
-                        .Where(g => (g is TMP_Text || g is Text) && !g.transform.IsChildOf(GameModule.UI.Root) && Shown(g.transform.position) != null).ToList();
+                        .Where(g => (g is TMP_Text || g is Text) && !g.transform.IsChildOf(GameModule.UI.Root) && Seen(viewCam, g.transform.position)).ToList();
                     foreach (var text in texts)
                     {
-                        var p = Shown(text.transform.position).Value;
+                        var p = OnScreen(viewCam, from, to, text.transform.position);
                         Console.WriteLine($"map text {Named(text, texts)}: \"{(text as TMP_Text)?.text ?? ((Text)text).text}\" at ({p.x:0},{p.y:0})");
                     }
                 }
             }
             var cam = Camera.main;
             if (cam == null) return;
-            var seen = UnityEngine.Object.FindObjectsOfType<Collider>().Where(c => c.enabled).Where(c =>
-            {
-                var v = cam.WorldToViewportPoint(c.bounds.center);
-                return v.z > 0 && v.x >= 0 && v.x <= 1 && v.y >= 0 && v.y <= 1;
-            }).ToList();
+            var screen = new Vector2(UnityEngine.Screen.width, UnityEngine.Screen.height);
+            var seen = UnityEngine.Object.FindObjectsOfType<Collider>().Where(c => c.enabled && Seen(cam, c.bounds.center)).ToList();
             foreach (var col in seen)
             {
                 string name = Named(col, seen);
                 var b = col.bounds;
-                var at = OnScreen(cam, b.center);
+                var at = OnScreen(cam, Vector2.zero, screen, b.center);
                 Vector2 min = new Vector2(float.MaxValue, float.MaxValue), max = -min;
                 for (int i = 0; i < 8; i++)
                 {
-                    var p = OnScreen(cam, b.center + Vector3.Scale(b.extents, new Vector3((i & 1) * 2 - 1, (i & 2) - 1, (i & 4) / 2 - 1)));
+                    var p = OnScreen(cam, Vector2.zero, screen, b.center + Vector3.Scale(b.extents, new Vector3((i & 1) * 2 - 1, (i & 2) - 1, (i & 4) / 2 - 1)));
                     min = Vector2.Min(min, p);
                     max = Vector2.Max(max, p);
                 }

@@ -49,24 +49,19 @@ namespace BrickGame
 
             var type = (AudioType)config.type;
             var clip = GameModule.Resource.LoadAsset<AudioClip>($"Assets/Res/Audio/{config.res_name}.wav");
+            bool on = GameModule.Audio.GetEnable(type);
             var source = type == AudioType.Music ? m_Music : m_Sound;
             source.volume = config.volume / 100f;
             source.pitch = config.play_speed * speed;
             if (type == AudioType.Music)
             {
                 m_Music.clip = clip;
+                if (on)
+                {
+                    m_Music.Play();
+                }
             }
-
-            if (!GameModule.Audio.GetEnable(type))
-            {
-                return;
-            }
-
-            if (type == AudioType.Music)
-            {
-                m_Music.Play();
-            }
-            else
+            else if (on)
             {
                 m_Sound.PlayOneShot(clip);
             }

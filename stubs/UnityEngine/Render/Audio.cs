@@ -69,14 +69,16 @@ namespace UnityEngine
             {
                 if (m_Playing && !m_Paused && m_Clip != null)
                 {
-                    if (m_Loop) return true;
-                    if ((Time.time - m_StartTime) * System.Math.Abs(m_Pitch) < m_Clip.length) return true;
+                    if (ClipRunning) return true;
                     m_Playing = false;
                 }
                 m_OneShots.RemoveAll(o => o.clip == null || (Time.time - o.start) * System.Math.Abs(m_Pitch) >= o.clip.length);
                 return m_OneShots.Count > 0;
             }
         }
+
+        // The clip has not yet run its length since Play (a looping one always runs).
+        private bool ClipRunning => m_Clip != null && (m_Loop || (Time.time - m_StartTime) * System.Math.Abs(m_Pitch) < m_Clip.length);
 
         private void Awake()
         {
@@ -99,8 +101,7 @@ namespace UnityEngine
         }
         public void Stop()
         {
-            if (m_Playing && m_Clip != null && (m_Loop || (Time.time - m_StartTime) * System.Math.Abs(m_Pitch) < m_Clip.length))
-                System.Console.Out.WriteLine($"[Audio] stop {m_Clip.name}");
+            if (m_Playing && ClipRunning) System.Console.Out.WriteLine($"[Audio] stop {m_Clip.name}");
             m_Playing = false; m_Paused = false; m_OneShots.Clear();
         }
         public void Pause() { if (m_Playing && !m_Paused) { m_Paused = true; m_PausedAt = Time.time; } }
