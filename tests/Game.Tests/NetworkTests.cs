@@ -114,9 +114,7 @@ namespace Game.Tests
             Assert.True(Pump(() => texts.Count == 3));
             Assert.Equal("GET /items?id=7  ", texts["query"]);
             Assert.Equal("POST /json application/json {\"score\":12}", texts["json"]);
-            // HttpUtil.Post(WWWForm) sends the form as JSON: its encoded fields ride in "data".
-            Assert.StartsWith("POST /form application/octet-stream {", texts["form"]);
-            Assert.Contains(Convert.ToBase64String(Encoding.UTF8.GetBytes("name=a%20b")), texts["form"]);
+            Assert.Equal("POST /form application/x-www-form-urlencoded name=a%20b", texts["form"]);
         }
 
         [Fact]
@@ -219,6 +217,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ByteCopy_OneByteAvailable_IsCopied()
+        {
+            Assert.Equal(new byte[] { 5, 0 }, new byte[] { 1, 5 }.DoByteCopyWithEndian(2, 1));
+            Assert.Equal(new byte[] { 5 }, new byte[] { 5 }.DoByteCopyWithEndian(1, 0, BitEndian.Little));
+        }
+
+        [Fact]
+        public void WebRequestResult_SuccessWithNullData_RunsListenersAndIsDone()
+        {
+            byte[] data = { 1 };
+            bool completed = false;
+            var result = new WebRequestResult(d => data = d, null, () => completed = true);
+            result.OnSuccess(null);
+            Assert.Null(data);
+            Assert.True(completed);
+            Assert.True(result.isDone && result.success);
+        }
+
+        [Fact]
         public void TClient_ConnectSendReceiveClose()
         {
             Harness.Reset();
@@ -228,11 +245,14 @@ namespace Game.Tests
             var client = new TClient(1, "127.0.0.1", Port(listener).ToString());
             var request = new SocketBaseMsg(ELSocketModule.COMMON, 2, 1, 1, new byte[] { 1, 2, 3 }).ToByteArray();
             bool closed = false;
+            byte[] read = null;
             client.onConnected.AddListener(() => client.DoSend(request));
+            client.onMessage.AddListener(() => read = client.DoRead());
             client.onClose.AddListener(() => closed = true);
             client.DoConnect();
 
             Assert.True(Pump(() => client.receiveBuffer.Length == request.Length));
+            Assert.Equal(request.Reverse(), read);
             var received = new byte[request.Length];
             client.receiveBuffer.Read(received, 0, received.Length);
             Assert.Equal(request.Reverse(), received);

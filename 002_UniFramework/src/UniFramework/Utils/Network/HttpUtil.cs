@@ -31,8 +31,8 @@ namespace UniFramework.Utils.Network
         public static void Get(string url, IWebRequestCallback callback, Dictionary<string, string> queryDict,
             Dictionary<string, string> headerDict, int timeout = kWebGetTimeout)
         {
-            // BuildUrl appends the query straight after the url with no '?' and no escaping, so
-            // the caller's url must already end in '?' or '&' and values must be URL-safe.
+            // BuildUrl appends the escaped query straight after the url with no '?', so the
+            // caller's url must already end in '?' or '&'.
             url = BuildUrl(url, queryDict);
             Get(url, callback, headerDict, timeout);
         }
@@ -176,8 +176,9 @@ namespace UniFramework.Utils.Network
 
         public static void Post(string url, WWWForm formFields, IWebRequestCallback callback, Dictionary<string, string> headerDict = null, int timeout = kWebPostTimeout)
         {
-            // WWWForm is serialized as JSON, not sent as a form body.
-            string data = JsonUtil.ToString(formFields);
+            // The form's url-encoded fields are the body, sent with the form's Content-Type.
+            headerDict = headerDict.AddHeader(formFields.headers);
+            string data = Encoding.UTF8.GetString(formFields.data);
             Post(url, data, callback, headerDict, timeout);
         }
 
@@ -329,6 +330,7 @@ namespace UniFramework.Utils.Network
                 {
                     case UnityWebRequest.Result.ConnectionError:
                     case UnityWebRequest.Result.ProtocolError:
+                    case UnityWebRequest.Result.DataProcessingError:
                         failCallback?.Invoke((int)webRequest.responseCode, webRequest.error);
                         Debug.LogWarning("GetImage error:" + webRequest.error);
                         break;
@@ -407,7 +409,7 @@ namespace UniFramework.Utils.Network
             foreach (string key in keys)
             {
                 if (queryStr.Length > 0) queryStr.Append("&");
-                queryStr.Append(key).Append("=").Append(queryDict[key]);
+                queryStr.Append(Uri.EscapeDataString(key)).Append("=").Append(Uri.EscapeDataString(queryDict[key]));
             }
 
             return url + queryStr;

@@ -43,7 +43,7 @@ namespace UniFramework.Utils.Network
                 end = buffer.Count - 1;
             }
             int lengthTemp = end - start + 1;
-            if (end <= start)
+            if (end < start)
             {
                 return resultData;
             }

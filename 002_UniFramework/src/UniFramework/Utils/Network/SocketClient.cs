@@ -68,6 +68,8 @@ namespace UniFramework.Utils.Network
 					m_Client = new TClient(id, host, port);
 					break;
 				}
+				default:
+					throw new Exception($"不支持的协议类型：{type}");
 			}
 
 			DoInit();

@@ -268,8 +268,8 @@ namespace UniFramework.Utils.Network
 
         public override byte[] DoRead()
         {
-            byte[] result = new byte[receiveArgs.Count];
-            Array.Copy(receiveArgs.Buffer, result, result.Length);
+            byte[] result = new byte[receiveArgs.BytesTransferred];
+            Array.Copy(receiveArgs.Buffer, receiveArgs.Offset, result, 0, result.Length);
             return result;
         }
         /// <summary>

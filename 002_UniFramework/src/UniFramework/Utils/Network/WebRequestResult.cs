@@ -40,8 +40,8 @@ namespace UniFramework.Utils.Network
 
         public void OnSuccess(byte[] msg)
         {
-            // Encoding.Default on a null msg would throw, and Post paths can pass null on success.
-            Debug.Log("WebRequestResult => OnSuccess, content=" + System.Text.Encoding.Default.GetString(msg));
+            // Post paths can pass null on success, which logs as empty content.
+            Debug.Log("WebRequestResult => OnSuccess, content=" + (msg == null ? "" : System.Text.Encoding.Default.GetString(msg)));
 
             this.success = true;
             this.rawData = msg;
