@@ -251,5 +251,41 @@ namespace Game.Tests
             check.CheckFailed();
             Assert.Equal(MapConst.BattleResult.Failed, Battle.DataSystem.GetData<BattleMapStateData>().battleResult);
         }
+
+        /// <summary>Once the won part has landed, the win window's gun part slider is shown and fills to full.</summary>
+        [Fact]
+        public void WinRewardFlowFillsTheGunPartSlider()
+        {
+            EnterLevel();
+            Shoot(3.5f, 3f);
+            WaitFor(MapConst.MapStatus.BattleWin);
+            Assert.True(EngineLoop.RunUntil(() => GameObject.Find("BattleResultViewWin/SafeArea/Button_Next") != null, 10f));
+            Assert.True(EngineLoop.RunUntil(() => GameObject.Find("BattleResultViewWin/SafeArea/SliderContent/GameObject_SliderItemGunPart/Image_FillGunPart")?.GetComponent<UnityEngine.UI.Image>().fillAmount == 1f, 3f));
+        }
+
+        /// <summary>A "blockId_1" target counts kills of block config 1 only, not those of target group 1.</summary>
+        [Fact]
+        public void BlockTargetIgnoresKillsOfTheGroupWithTheSameId()
+        {
+            EnterLevel(2);
+            Battle.DataSystem.GetData<BattleMapEntityData>().DieTargetGroupIdItemDict[1] = 2;
+            GameEvent.Send(BattleEventEntity.s_TargetItemDestroy);
+            Assert.Equal("2", GameObject.Find("BattleViewNormal/SafeArea/TopUI/GameObject_BattleTargetUI/Transform_TargetBg/BattleTargetItemUI(Clone)/Count").GetComponent<TMPro.TextMeshProUGUI>().text);
+        }
+
+        /// <summary>Damage after a heal comes off the healed HP.</summary>
+        [Fact]
+        public void DamageAfterAHealKeepsTheHeal()
+        {
+            Harness.Reset();
+            var go = new GameObject("Block");
+            go.AddComponent<BoxCollider2D>();
+            var block = go.AddComponent<MapItemCollider>();
+            block.Init(new BlockInitData { MaxHP = 3 });
+            block.HurtItem(2, false);
+            block.HealItem(1);
+            block.HurtItem(1, false);
+            Assert.Equal(1, block.HP);
+        }
 }
 }

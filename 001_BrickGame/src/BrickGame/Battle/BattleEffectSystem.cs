@@ -23,7 +23,7 @@ namespace BrickGame.Battle
         {
         }
 
-        public static void PlayHitEffect(string hitEffectName, float playSpeed)
+        public static void PlayHitEffect(string hitEffectName, Vector2 effectPos, int sortingIndex, float playSpeed)
         {
         }
 

@@ -153,12 +153,14 @@ namespace BrickGame.Battle
         }
 
         /// <summary>
-        /// Async loads bypass the cache pool, so the JSON text assets are not released by
-        /// ClearCachePool.
+        /// Async loads go into the cache pool too, so ClearCachePool releases the JSON text
+        /// assets.
         /// </summary>
         private async UniTask<T> LoadAssetAsync<T>(string assetId) where T : UnityEngine.Object
         {
-            return await GameModule.Resource.LoadAssetAsync<T>(assetId);
+            var asset = await GameModule.Resource.LoadAssetAsync<T>(assetId);
+            AddToCachePool(assetId, asset);
+            return asset;
         }
 
         /// <summary>

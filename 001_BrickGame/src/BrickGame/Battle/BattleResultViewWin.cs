@@ -39,6 +39,7 @@ namespace BrickGame.Battle
         private GunAssembleConfig m_GunConfig;
         private BattleResultViewWinParam m_Param;
         private GunPartFlyAniParam m_GunPartItemTable;
+        private Vector3 m_UnlockStartPos;
 
         /// <summary>
         /// Stays false until DoRewardFlow has finished, so a tap on a button during the reward
@@ -106,6 +107,7 @@ namespace BrickGame.Battle
 
             m_Param = this.gameObject.GetComponent<BattleResultViewWinParam>();
             m_GunPartItemTable = this.gameObject.GetComponent<GunPartFlyAniParam>();
+            m_UnlockStartPos = m_ImageUnlock.transform.localPosition;
             var gunAssembleAccessor = ConfigMgr.GetConfigAccessor<GunAssembleConfigAccessor>();
             // The gun part shown is the one the finished level names in gun_part_id.
             m_GunConfig = gunAssembleAccessor.GetConfig(levelConfig.gun_part_id);
@@ -145,8 +147,9 @@ namespace BrickGame.Battle
         private async UniTask DoRewardFlow()
         {
             // Buttons and slider are hidden first so a replayed flow never shows them before the
-            // animation reaches them.
+            // animation reaches them, and the part icon goes back to where its flight starts.
             m_Clickable = false;
+            m_ImageUnlock.transform.localPosition = m_UnlockStartPos;
             m_GunPartSliderItem.gameObject.SetActive(false);
             m_GameObjectSliderItemGunPart.gameObject.SetActive(false);
             ChangeButtonGroupState(false);
@@ -216,7 +219,7 @@ namespace BrickGame.Battle
                     // completes.
                     if (m_GameObjectSliderItemGunPart != null)
                     {
-                        m_GameObjectSliderItemGunPart.SetActive(false);
+                        m_GameObjectSliderItemGunPart.SetActive(true);
                     }
 
                     GameEvent.Send(NoticeConst.SOUND_EFFECT_PLAY, (arriveAudioId, 1));

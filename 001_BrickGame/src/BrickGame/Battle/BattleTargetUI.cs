@@ -128,7 +128,7 @@ namespace BrickGame.Battle
 
         /// <summary>
         /// Recomputes each icon's kill count in a fixed order: normal-block type, exact entity id,
-        /// target group id, then block id, and the first positive match wins.
+        /// then the target group or block id its prefix names, and the first positive match wins.
         /// </summary>
         private void OnTargetItemDestroy()
         {
@@ -163,11 +163,11 @@ namespace BrickGame.Battle
                 {
                     killedCount = m_EntityData.DieItemDict[entityId];
                 }
-                else if (m_EntityData.DieTargetGroupIdItemDict.ContainsKey(dbId) && m_EntityData.DieTargetGroupIdItemDict[dbId] > 0)
+                else if (entityId.StartsWith("groupId_") && m_EntityData.DieTargetGroupIdItemDict.ContainsKey(dbId) && m_EntityData.DieTargetGroupIdItemDict[dbId] > 0)
                 {
                     killedCount = m_EntityData.DieTargetGroupIdItemDict[dbId];
                 }
-                else if (m_EntityData.DieBlockIdItemDict.ContainsKey(dbId) && m_EntityData.DieBlockIdItemDict[dbId] > 0)
+                else if (entityId.StartsWith("blockId_") && m_EntityData.DieBlockIdItemDict.ContainsKey(dbId) && m_EntityData.DieBlockIdItemDict[dbId] > 0)
                 {
                     killedCount = m_EntityData.DieBlockIdItemDict[dbId];
                 }

@@ -10,6 +10,7 @@ namespace BrickGame.Battle
     public class MapBGAroundController : MonoBehaviour
     {
         private readonly List<GameObject> m_WallColliders = new List<GameObject>();
+        private GameObject m_BlockMask;
         private SpriteRenderer m_SpriteRenderer;
         private MapSizeConfig m_SizeData;
         private MapMainScene m_Scene;
@@ -43,7 +44,7 @@ namespace BrickGame.Battle
             var contentSize = InitBgAround();
             // 再来初始化碰撞体
             InitWallCollider();
-            // Every refresh adds another BlockMask; earlier ones are not removed.
+            // Every refresh replaces the BlockMask with one of the new size.
             InitBlockMask();
             // 相关逻辑同步
             OnMapSizeChangeFinished(contentSize.x, contentSize.y);
@@ -51,7 +52,8 @@ namespace BrickGame.Battle
 
         private void InitBlockMask()
         {
-            var _mask = new GameObject("BlockMask");
+            Destroy(m_BlockMask);
+            var _mask = m_BlockMask = new GameObject("BlockMask");
              GameObjectUtil.SetParent(_mask , this.gameObject);
             
             var maskDataInside = _mask.AddComponent<RectTransSpriteMask>();

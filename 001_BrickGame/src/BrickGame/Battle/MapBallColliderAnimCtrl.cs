@@ -107,7 +107,7 @@ namespace BrickGame.Battle
             if (m_HitEffectDict[effectIndex] + m_HitEffectLerpTime <= Time.time)
             {
                 m_HitEffectDict[effectIndex] = Time.time;
-                BattleEffectSystem.PlayHitEffect(m_HitEffectName, m_PlaySpeed);
+                BattleEffectSystem.PlayHitEffect(m_HitEffectName, pos, m_HitEffectSortingIndex, m_PlaySpeed);
             }
         }
     }

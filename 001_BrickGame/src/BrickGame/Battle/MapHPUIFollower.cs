@@ -84,7 +84,7 @@ namespace BrickGame.Battle
                 }
 
                 //handle hit ani
-                if (m_Entity.FrameItemHitCount > 0 && m_Entity.Collider.enabled)
+                if (m_Entity.FrameItemHitCount > 0 && m_Entity.Collider != null && m_Entity.Collider.enabled)
                 {
                     Anim.Play("ani_HP", 0f);
                 }

@@ -6,7 +6,7 @@ namespace BrickGame.Battle
     /// 此脚本挂载在每个物体的碰撞体上
     /// </summary>
     [RequireComponent(typeof(Collider2D))]
-    public class MapItemAreaCollider : Component
+    public class MapItemAreaCollider : MonoBehaviour
     {
         private void OnTriggerEnter2D(Collider2D collision)
         {

@@ -114,9 +114,9 @@ namespace BrickGame.Battle
 
             FrameItemHurtCount += value;
 
-            // HP comes from the running damage total, not by subtracting from the current HP. With
-            // MaxHP 5 and a running total of 7, HP becomes 0.
-            this.HP = Mathf.Max(0, MaxHP - ItemHurtCount);
+            // The damage comes off the current HP, so an earlier heal is kept. With HP 5 and a
+            // damage of 7, HP becomes 0.
+            this.HP = Mathf.Max(0, this.HP - value);
             if (this.HP <= 0)
             {
                 // IsKillByEffect is set only when the final damage did not come from a ball.
