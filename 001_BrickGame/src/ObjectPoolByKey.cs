@@ -84,9 +84,9 @@ public class ObjectPoolByKey<T> where T : class, ICacheObject
             listCache = new List<T>();
             dicCache[key] = listCache;
         }
-        // Refuses only once the list already holds more than maxCacheCount. A refused item stays
-        // with the caller.
-        if (listCache.Count > maxCacheCount)
+        // Refuses once the list already holds maxCacheCount items. A refused item stays with the
+        // caller.
+        if (listCache.Count >= maxCacheCount)
         {
             return false;
         }

@@ -80,7 +80,7 @@ public class PrefabPoolUtil
         }
         // On a cache miss, a new instance is made from the loaded prefab and tracked under the
         // same key.
-        g = Object.Instantiate(GameModule.Resource.LoadGameObject(bundleUrl + "/" + prefabName)) as GameObject;
+        g = GameModule.Resource.LoadGameObject(prefabName != null ? bundleUrl + "/" + prefabName : bundleUrl);
         dicObj[g] = key;
         g.SetActive(true);
         return g;
@@ -93,9 +93,9 @@ public class PrefabPoolUtil
     {
 
         string key = null;
-        // An inactive object is ignored, neither pooled nor destroyed. A second recovery of an
-        // already pooled object therefore does nothing.
-        if (!obj.activeSelf) return;
+        // An inactive object this pool is not tracking is ignored, neither pooled nor destroyed. A
+        // second recovery of an already pooled object therefore does nothing.
+        if (!obj.activeSelf && !dicObj.ContainsKey(obj)) return;
         // Objects this pool did not hand out, or any object while the cache root is inactive, are
         // destroyed.
         if (dicObj.TryGetValue(obj, out key) && cacheRoot.activeSelf)

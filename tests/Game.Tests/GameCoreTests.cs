@@ -1,9 +1,12 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using BrickGame;
 using BrickGame.Battle;
+using BrickGame.Utils;
 using UniFramework;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
@@ -59,6 +62,62 @@ namespace Game.Tests
 
             Assert.Equal(LevelEnterRequireResult.LackOfEnergy, RequireLevelEnterLogic.CheckLevelEnter(level));
             Assert.Single(sent);
+        }
+
+        [Fact]
+        public void ItemData_Sort_PutsTimedItemsByLimitBeforePermanentOnes()
+        {
+            var items = new List<ItemData> { new ItemData { timeLimit = 0 }, new ItemData { timeLimit = 60 }, new ItemData { timeLimit = 30 } };
+            items.Sort();
+            Assert.Equal(new long[] { 30, 60, 0 }, items.Select(i => i.timeLimit));
+        }
+
+        [Fact]
+        public void TextureLoader_GivesTheLoadedTexture()
+        {
+            Harness.Reset();
+            Assert.NotNull(new TextureLoader("Assets/Res/Module/Battle/Texture/TargetIcon/1.png").GetTexture());
+        }
+
+        [Fact]
+        public void PrefabPoolUtil_LoadsByBundleUrlAlone_OneInstance_PooledUnderItsKey() => FrameworkTests.WithTestData(() =>
+        {
+            Harness.Reset();
+            var pool = new PrefabPoolUtil();
+            var g = pool.LoadGameObject("Assets/Test/TestWindow.prefab");
+            Assert.Single(Object.FindObjectsOfType<Button>());
+
+            pool.RecoverObj(g);
+            Assert.Same(g, pool.LoadGameObject("Assets/Test/TestWindow.prefab"));
+        });
+
+        [Fact]
+        public void RectTransSpriteMask_SizeChange_DestroysThePreviousTextureAndSprite()
+        {
+            Harness.Reset();
+            var mask = new GameObject("Mask").AddComponent<RectTransSpriteMask>();
+            var rt = mask.GetComponent<RectTransform>();
+            rt.sizeDelta = new Vector2(1.5f, 2f);
+            EngineLoop.Frame();
+            var old = mask.GetComponent<SpriteMask>().sprite;
+            Assert.Equal(150, old.texture.width);
+
+            rt.sizeDelta = new Vector2(3f, 2f);
+            EngineLoop.Frame();
+            Assert.Equal(300, mask.GetComponent<SpriteMask>().sprite.texture.width);
+            Assert.True(old == null && old.texture == null);
+        }
+
+        [Fact]
+        public void SpriteRTSyncAuto_SpriteAssignedAfterEnable_CoversTheRect()
+        {
+            Harness.Reset();
+            var sync = new GameObject("Sync").AddComponent<SpriteRTSyncAuto>();
+            sync.GetComponent<RectTransform>().sizeDelta = new Vector2(4f, 4f);
+            var texture = new Texture2D(200, 100);
+            sync.GetComponent<SpriteRenderer>().sprite = Sprite.Create(texture, new Rect(0, 0, 200, 100), new Vector2(0.5f, 0.5f), 100);
+            EngineLoop.Frame();
+            Assert.Equal(new Vector3(4f, 4f, 1f), sync.transform.localScale);
         }
     }
 }

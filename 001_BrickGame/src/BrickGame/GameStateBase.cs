@@ -47,6 +47,9 @@ namespace BrickGame
             // Yields one more frame so OnEnter does not start in the same frame as the preload
             // finishing.
             await UniTask.Yield ( ) ;
+            // Left (Exit) while waiting: OnEnter is skipped and IsReady stays false.
+            if ( m_StateMachine.CurrentState != this )
+                return;
             OnEnter ( lastState ) ;
 
             // Set once OnEnter returns; async OnEnter overrides may still be running at that

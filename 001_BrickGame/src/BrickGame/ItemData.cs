@@ -40,9 +40,9 @@ namespace BrickGame {
                 return 0;
             }
             
-            // This item sorts after ones with a shorter positive limit; a limit of 0 on the other
-            // item sorts this one first.
-            if (comparable.timeLimit > 0 && comparable.timeLimit < timeLimit)
+            // This item sorts after ones with a shorter positive limit; a limit of 0 (permanent)
+            // sorts after every timed item.
+            if (timeLimit == 0 || (comparable.timeLimit > 0 && comparable.timeLimit < timeLimit))
             {
                 return 1;
             }

@@ -13,8 +13,8 @@ namespace BrickGame
         private RectTransform m_RT;
         private SpriteRenderer m_SpriteRenderer;
         /// <summary>
-        /// Cached at enable time and refreshed in OnValidate; swapping the sprite at runtime leaves
-        /// the old size in place.
+        /// Cached at enable time (or from the first sprite, if enabled without one) and refreshed in
+        /// OnValidate; swapping the sprite at runtime leaves the old size in place.
         /// </summary>
         private Vector2 m_OriginalSpriteSize;
 
@@ -42,6 +42,10 @@ namespace BrickGame
         {
             if (m_RT == null || m_SpriteRenderer == null || m_SpriteRenderer.sprite == null)
                 return;
+
+            // Enabled without a sprite: the size is taken from the first sprite assigned.
+            if (m_OriginalSpriteSize == Vector2.zero)
+                m_OriginalSpriteSize = m_SpriteRenderer.sprite.bounds.size;
 
             Vector2 targetSize = m_RT.rect.size;
         

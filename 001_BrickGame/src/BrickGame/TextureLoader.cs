@@ -18,7 +18,7 @@ namespace BrickGame
             m_Handle = Addressables.LoadAssetAsync<Texture>(path);
             // Blocks the calling thread until the asset is loaded, so build this only where a
             // stall is acceptable.
-            m_Handle.WaitForCompletion();
+            m_Texture = m_Handle.WaitForCompletion();
         }
         
         public Texture GetTexture()

@@ -139,12 +139,15 @@ namespace BrickGame.SDK
         }
 
         /// <summary>
-        /// Removes the same four listeners added in AddEvent. The login handler added in Init is
-        /// not removed here.
+        /// Removes the same four listeners added in AddEvent, the login handler added in Init and
+        /// the purchase handlers added in DoInitPurchase.
         /// </summary>
         private void OnDestroy()
         {
             RemoveEvent();
+            global::SDK.Login.LoginMgr.ON_LOGIN_RESULT -= OnLoginCallBack;
+            PurchaseMgr.ON_PRODUCT_DETAIL -= OnProductDetail;
+            PurchaseMgr.ON_PURCHASE_RESULT -= OnPurchaseResult;
         }
         private void AddEvent()
         {

@@ -34,9 +34,18 @@ namespace BrickGame.Utils
 
         private void RefreshMaskSize()
         {
-            // A 1.5 by 2 rect gives a 150x200 texture; a zero-sized rect makes the texture
-            // constructor fail.
-            var texture = new Texture2D(Mathf.RoundToInt(m_CurrSize.x * kPpu), Mathf.RoundToInt(m_CurrSize.y * kPpu));
+            // The previous texture and sprite are freed; a rect under one pixel leaves no sprite.
+            if (m_Mask.sprite != null)
+            {
+                Destroy(m_Mask.sprite.texture);
+                Destroy(m_Mask.sprite);
+                m_Mask.sprite = null;
+            }
+            // A 1.5 by 2 rect gives a 150x200 texture.
+            int width = Mathf.RoundToInt(m_CurrSize.x * kPpu), height = Mathf.RoundToInt(m_CurrSize.y * kPpu);
+            if (width < 1 || height < 1)
+                return;
+            var texture = new Texture2D(width, height);
             m_Mask.sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f), kPpu);
         }
     }
