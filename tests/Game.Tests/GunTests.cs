@@ -124,5 +124,46 @@ namespace Game.Tests
             Stroke(0.02f);
             Assert.Equal(new[] { 0, 1 }, progress);
         }
+
+        /// <summary>Leaving the wood-sand stage shrinks its tools to nothing; entering it again shows them at their authored scale.</summary>
+        [Fact]
+        public void WoodSand_ReenteredShowsToolsAtAuthoredScale()
+        {
+            Harness.Reset();
+            var template = (GameObject)AssetFiles.Load("Assets/Res/Module/GunGame/GunBG/GunSceneBG_2.prefab", typeof(GameObject));
+            var scene = Object.Instantiate(template).GetComponent<GunRepairScene>();
+            var brush = scene.transform.Find("Stage_WoodSand/Brush");
+            scene.SwitchState(WeaponState.WoodSand);
+            EngineLoop.RunSeconds(1f);
+            scene.SwitchState(WeaponState.WoodSand);
+            EngineLoop.RunSeconds(1f);
+            Assert.Equal(Vector3.one, brush.localScale);
+        }
+
+        private static Transform SpawnBits()
+        {
+            Harness.Reset();
+            return Object.Instantiate((GameObject)AssetFiles.Load("Assets/Test/GunBits.prefab", typeof(GameObject))).transform;
+        }
+
+        /// <summary>A part whose collider sits above its pivot is tossed with its collider centre inside the area's depth.</summary>
+        [Fact]
+        public void AnimToArea_LandsColliderCentreInsideArea() => FrameworkTests.WithTestData(() =>
+        {
+            var part = SpawnBits().Find("Part").gameObject;
+            ((GameObjectDataEventChannelSO)AssetFiles.Load("Assets/Test/TossPart.asset", typeof(GameObjectDataEventChannelSO))).RaiseEvent(part);
+            EngineLoop.RunSeconds(0.6f);
+            Assert.InRange(part.GetComponent<Collider>().bounds.center.z, 4.5f, 5.5f);
+        });
+
+        /// <summary>Ejected shells do not pile up: each is gone a few seconds after firing.</summary>
+        [Fact]
+        public void ShellEject_RemovesShellsAfterFlight() => FrameworkTests.WithTestData(() =>
+        {
+            var shells = SpawnBits().Find("Shells").GetComponent<ShellEject>();
+            for (int i = 0; i < 3; i++) shells.Eject();
+            EngineLoop.RunSeconds(3f);
+            Assert.Null(GameObject.Find("Cube"));
+        });
     }
 }

@@ -44,7 +44,7 @@ namespace GunAssembly
             var randomPos = new Vector3(Random.Range(_moveArea.transform.position.x - offsetX,
                                             _moveArea.transform.position.x + offsetX) - offset.x,
                 _moveArea.position.y,
-                Random.Range(_moveArea.position.z - offsetZ, _moveArea.position.z + offsetZ) - offset.y);
+                Random.Range(_moveArea.position.z - offsetZ, _moveArea.position.z + offsetZ) - offset.z);
             // Restoring physics only after landing lets the part settle there.
             obj.transform.DOJump(
                     randomPos,

@@ -140,7 +140,7 @@ namespace GunAssembly
             {
                 float delay = Random.Range(.0f, .3f);
                 float time = Random.Range(.3f, .7f);
-                maxTime2 = Mathf.Max(time, maxTime2 + delay);
+                maxTime2 = Mathf.Max(maxTime2, delay + time);
                 // Moves to world X 1, with its own random delay.
                 obj.transform.DOMoveX(1f, time).SetEase(Ease.InExpo).SetDelay(delay);
             }

@@ -11,9 +11,9 @@ namespace GunAssembly
     {
         public string name;
         public bool active;
-        [SerializeReference] public WeaponPart obj;
-        [SerializeReference] public CinemachineVirtualCameraBase cam;
-        [SerializeReference] public CinemachineVirtualCameraBase animCam;
+        [SerializeField] public WeaponPart obj;
+        [SerializeField] public CinemachineVirtualCameraBase cam;
+        [SerializeField] public CinemachineVirtualCameraBase animCam;
         [SerializeField] public GunAssembleSFX sfx;
 
         [SerializeField] public PartCamConfig[] camConfigs;

@@ -143,7 +143,7 @@ namespace GunAssembly {
    await seq.ToUniTask();
    foreach (var info in parts)
    {
-    info.part.GetComponent<Rigidbody>().isKinematic = true;
+    info.part.GetComponent<Rigidbody>().isKinematic = false;
    }
   }
 

@@ -192,17 +192,17 @@ namespace GunAssembly
 
         private IEnumerator TurnOffRb(Rigidbody rb)
         {
-            // Starting the maxima at -1 means the first frame always counts as moving, which
-            // resets the settle timer.
+            // Starting the maxima at -1 lets the first moving frame set the peaks.
             float maxVel = -1, maxRot = -1;
             float waitTime = 0;
             // Ends only after the body has stayed below both speed limits, and below its earlier
-            // peak minus 0.1, for 0.2 continuous seconds. Any motion resets the timer.
+            // peak minus 0.1 (at rest for a peak under 0.1), for 0.2 continuous seconds. Any
+            // motion resets the timer.
             while (waitTime < 0.2f)
             {
-                if (rb.linearVelocity.magnitude > maxVel - 0.1f
+                if (rb.linearVelocity.magnitude > Mathf.Max(maxVel - 0.1f, 0)
                     || rb.linearVelocity.magnitude > 0.2f
-                    || rb.angularVelocity.magnitude > maxRot - 0.1f
+                    || rb.angularVelocity.magnitude > Mathf.Max(maxRot - 0.1f, 0)
                     || rb.angularVelocity.magnitude > 0.02f)
                 {
                     maxVel = Mathf.Max(rb.linearVelocity.magnitude, maxVel);

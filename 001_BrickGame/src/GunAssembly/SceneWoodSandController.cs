@@ -1,5 +1,6 @@
 using DG.Tweening;
 using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace GunAssembly
@@ -8,6 +9,7 @@ namespace GunAssembly
     {
         [SerializeField] private Transform[] _sceneObjs;
         [SerializeField] private float _scaleAnimTime;
+        private readonly Dictionary<Transform, Vector3> _authoredScales = new();
 
         /// <summary>
         /// Hides every scene object and scales it back up to its authored scale. The wait matches
@@ -19,7 +21,8 @@ namespace GunAssembly
 
             foreach (var t in _sceneObjs)
             {
-                var scale = t.localScale;
+                _authoredScales.TryAdd(t, t.localScale);
+                var scale = _authoredScales[t];
                 t.localScale = Vector3.zero;
                 t.DOScale(scale, _scaleAnimTime);
             }
@@ -30,9 +33,8 @@ namespace GunAssembly
         {
             foreach (var t in _sceneObjs)
             {
-                // Scales objects to zero. EnterSceneState reads the current scale as its target,
-                // so it must run only after these tweens finish, or the captured scale will be
-                // partial.
+                // Scales objects to zero. EnterSceneState scales them back to the scale they had
+                // on its first run.
                 t.DOScale(0, _scaleAnimTime);
             }
             yield return new WaitForSeconds(_scaleAnimTime);

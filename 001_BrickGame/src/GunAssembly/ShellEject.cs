@@ -19,6 +19,8 @@ namespace GunAssembly
             // This velocity is fixed in world space (5 up, 1 along Z) and does not depend on the
             // gun's rotation.
             rb.linearVelocity = new Vector3(0f,5f,1f);
+            // Each shell is destroyed two seconds after it is ejected.
+            Destroy(currentShell, 2f);
         }
     }
 }

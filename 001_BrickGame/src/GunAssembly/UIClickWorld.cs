@@ -30,14 +30,15 @@ namespace GunAssembly
 
         private void OnEnable()
         {
-            // A second trigger with the same key is rejected with a warning, yet disabling either
-            // one removes the key.
+            // A second trigger with the same key is rejected with a warning; only the registered
+            // one removes the key when disabled.
             UIServiceLocator.Instance.AddTrigger(this, key);
         }
 
         private void OnDisable()
         {
-            UIServiceLocator.Instance.RemoveTrigger<UIClickWorld>(key);
+            if (UIServiceLocator.Instance.GetTrigger<UIClickWorld>(key) == this)
+                UIServiceLocator.Instance.RemoveTrigger<UIClickWorld>(key);
         }
 
         private void OnClick(PointerEventData eventData)
