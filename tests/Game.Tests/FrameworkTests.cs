@@ -39,6 +39,12 @@ namespace Game.Tests
             public void Exit(IState<GameState> nextState) => Log.Add($"Exit {Name} to {nextState.Name}");
         }
 
+        private class Counted : SingleMonoInstance<Counted>
+        {
+            public static int Awakes;
+            protected override void DoAwake() => Awakes++;
+        }
+
         /// <summary>Runs a test with the stand-in loader reading the test's own data folder.</summary>
         internal static void WithTestData(Action body)
         {
@@ -110,11 +116,14 @@ namespace Game.Tests
         });
 
         [Fact]
-        public void ResourceModule_LoadsTextAsset_AndThrowsOnMissingAddress() => WithTestData(() =>
+        public void ResourceModule_LoadsTextAsset_AndThrowsOrCallsFailureOnMissingAddress() => WithTestData(() =>
         {
             Harness.Reset();
             Assert.Equal("hello", GameModule.Resource.LoadAsset<TextAsset>("Assets/Test/hello.txt").text);
             Assert.Throws<GameFrameworkException>(() => GameModule.Resource.LoadAsset<TextAsset>("Assets/Test/missing.txt"));
+            string failed = null;
+            GameModule.Resource.LoadAsset("Assets/Test/missing.txt", new LoadAssetCallbacks((n, a, d, u) => { }, (n, s, e, u) => failed = n + " " + u), "data");
+            Assert.Equal("Assets/Test/missing.txt data", failed);
         });
 
         [Fact]
@@ -134,6 +143,87 @@ namespace Game.Tests
             EngineLoop.RunSeconds(1f);
             Assert.Equal(2, fired);
             Assert.Equal(repeatsBeforeDelete, repeats);
+        }
+
+        [Fact]
+        public void GameTaskUtil_ReplaceTask_RunsTheNewCallbackAfterTheNewDelay()
+        {
+            Harness.Reset();
+            var fired = new List<string>();
+            int id = GameTaskUtil.AddTask(() => fired.Add("old"), 0.2f, 1, PeTimeEnum.SECOND);
+            EngineLoop.Frame();
+
+            Assert.True(GameTaskUtil.Instance.ReplaceTask(id, () => fired.Add("new"), 0.5f, 1, PeTimeEnum.SECOND));
+            EngineLoop.RunSeconds(0.3f);
+            Assert.Empty(fired);
+            EngineLoop.RunSeconds(0.3f);
+            Assert.Equal(new[] { "new" }, fired);
+        }
+
+        [Fact]
+        public void UpdateListener_RemovedInTheFrameItIsAdded_NeverRuns()
+        {
+            Harness.Reset();
+            int updates = 0, lateUpdates = 0;
+            Action<float> onUpdate = dt => updates++, onLateUpdate = dt => lateUpdates++;
+            GameObjectUtil.AddUpdateListener(onUpdate);
+            GameObjectUtil.AddLateUpdateListener(onLateUpdate);
+            GameObjectUtil.RemoveUpdateListener(onUpdate);
+            GameObjectUtil.RemoveLateUpdateListener(onLateUpdate);
+            EngineLoop.RunFrames(5);
+            Assert.Equal((0, 0), (updates, lateUpdates));
+        }
+
+        [Fact]
+        public void SingleMonoInstance_SecondObject_IsDestroyedWithoutItsSetUp()
+        {
+            Harness.Reset();
+            Counted.Awakes = 0;
+            var first = new GameObject("First").AddComponent<Counted>();
+            var second = new GameObject("Second").AddComponent<Counted>();
+            EngineLoop.Frame();
+            Assert.Equal(1, Counted.Awakes);
+            Assert.Same(first, Counted.Instance);
+            Assert.True(second == null);
+        }
+
+        [Fact]
+        public void UIAdapter_TallScreenWithoutNotch_LeavesUIRootFullSize()
+        {
+            Harness.Reset();
+            Screen.SetResolution(1500, 3000, true);
+            var root = new GameObject("Root", typeof(RectTransform)).GetComponent<RectTransform>();
+            root.anchorMin = Vector2.zero;
+            root.anchorMax = Vector2.one;
+            root.sizeDelta = Vector2.zero;
+            var scaler = new GameObject("Canvas").AddComponent<CanvasScaler>();
+            scaler.referenceResolution = new Vector2(750, 1334);
+            UIAdapterModule.Instance.UIRoot = root;
+
+            UIAdapterModule.Instance.DoCanvasAdapter(scaler);
+
+            Assert.Equal(new Rect(0, 0, 750, 1500), UIAdapterModule.Instance.uiTotalAreaRect);
+            Assert.Equal((Vector2.zero, Vector2.zero), (root.offsetMin, root.offsetMax));
+        }
+
+        [Fact]
+        public void FullScreenUIProportional_OnStretchedRect_ScalesByItsLaidOutSize()
+        {
+            Harness.Reset();
+            var parent = new GameObject("Parent", typeof(RectTransform)).GetComponent<RectTransform>();
+            parent.sizeDelta = new Vector2(750, 1334);
+            var child = new GameObject("Background", typeof(RectTransform)).GetComponent<RectTransform>();
+            child.anchorMin = Vector2.zero;
+            child.anchorMax = Vector2.one;
+            child.sizeDelta = Vector2.zero;
+            child.SetParent(parent, false);
+            child.gameObject.AddComponent<FullScreenUIProportional>();
+            Assert.Equal(Vector3.one, child.localScale);
+
+            parent.sizeDelta = new Vector2(750, 1624);
+            child.gameObject.SetActive(false);
+            child.gameObject.SetActive(true);
+            Assert.Equal(1624f / 1334f, child.localScale.x, 4);
         }
 
         [Fact]

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using BrickGame;
 using BrickGame.Purchase;
@@ -6,6 +7,7 @@ using SDK.Ad;
 using SDK.Common;
 using SDK.Event;
 using SDK.Login;
+using SDK.NativeTool;
 using SDK.Purchase;
 using UniFramework;
 using UniFramework.Utils;
@@ -132,20 +134,39 @@ namespace Game.Tests
         public void NativeMessagesAreParsedIntoAdLoginAndBillingCallbacks()
         {
             Harness.Reset();
-            EAdCallBack ad = null;
+            var ads = new List<EAdCallBack>();
             SignCallBackMsg login = null;
             EPurchaseCallBackMsg bill = null;
-            AdMgr.AddListener(AdType.REWARD, cb => ad = cb);
+            AdMgr.AddListener(AdType.REWARD, ads.Add);
             LoginMgr.ON_LOGIN_RESULT += cb => login = cb;
             PurchaseMgr.ON_PURCHASE_RESULT += cb => bill = cb;
             var receiver = NativeReceiver.instance;
             receiver.OnNativeCallBack("EAdMsg%OnAdRewarded%unit_7%rewardAd%extra");
+            receiver.OnNativeCallBack("EAdMsg%OnAdLoadFailed%unit_7%rewardAd%{\"code\":3,\"msg\":\"no fill\"}");
+            receiver.OnNativeCallBack("EAdMsg%onAdRevenuePained%unit_7%rewardAd%{\"revenue\":\"0.012\",\"unitId\":\"unit_7\"}");
             receiver.OnNativeCallBack("ELoginMsg%{\"errorCode\":0,\"state\":true,\"token\":\"tk\",\"type\":2}");
             receiver.OnNativeCallBack("EBillingMsg%{\"code\":0,\"msg\":\"\",\"purchaseList\":[\"{\\\"productId\\\":\\\"coin\\\",\\\"purchaseToken\\\":\\\"t1\\\"}\"],\"type\":\"inapp\"}");
             EngineLoop.Frame();
-            Assert.Equal((AdEventType.ON_AD_REWARDED, "unit_7"), (ad.eventType, ad.adPlaceId));
+            Assert.Equal((AdEventType.ON_AD_REWARDED, "unit_7"), (ads[0].eventType, ads[0].adPlaceId));
+            Assert.Equal((3, "no fill"), (ads[1].msg.code, ads[1].msg.msg));
+            Assert.Equal(("0.012", "unit_7"), (ads[2].revenueMsg.revenue, ads[2].revenueMsg.unitId));
             Assert.Equal((true, "tk", ELoginTypeEnum.GOOGLE), (login.state, login.token, login.type));
             Assert.Equal(("inapp", "coin"), (bill.type, bill.GetSingle().productId));
+        }
+
+        [Fact]
+        public void IosCountryCodeIsTheCultureRegionOrEmpty()
+        {
+            var culture = CultureInfo.CurrentCulture;
+            var tools = new iOSNativeToolMgr();
+            try
+            {
+                CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+                Assert.Equal("", tools.GetCountryCode());
+                CultureInfo.CurrentCulture = new CultureInfo("en-US");
+                Assert.Equal("US", tools.GetCountryCode());
+            }
+            finally { CultureInfo.CurrentCulture = culture; }
         }
     }
 }

@@ -129,21 +129,20 @@ namespace SDK
 		public static readonly string IOS_INIT_CONFIG_EXPORT_PATH =
 			Path.Combine(IOS_CONFIG_EXPORT_PATH, $"{INIT_CONFIG_IOS_DEFAULT_NAME}.asset");
 		/// <summary>
-		/// The load path uses "ELSdkConfig" while the export path uses "ESdkConfig". A Resources
-		/// load only finds the asset if these folder names resolve to the same place.
+		/// The load path is the export path relative to Resources, in the same "ESdkConfig" folder.
 		/// </summary>
 		public static readonly string ANDROID_INIT_CONFIG_LOAD_PATH =
-			Path.Combine("ELSdkConfig/Android", INIT_CONFIG_ANDROID_DEFAULT_NAME);
+			Path.Combine("ESdkConfig/Android", INIT_CONFIG_ANDROID_DEFAULT_NAME);
 		public static readonly string IOS_INIT_CONFIG_LOAD_PATH =
-			Path.Combine("ELSdkConfig/iOS", INIT_CONFIG_IOS_DEFAULT_NAME);
+			Path.Combine("ESdkConfig/iOS", INIT_CONFIG_IOS_DEFAULT_NAME);
 		public static readonly string ANDROID_AD_CONFIG_EXPORT_PATH =
 			Path.Combine(ANDROID_CONFIG_EXPORT_PATH, $"{AD_CONFIG_ANDROID_DEFAULT_NAME}.asset");
 		public static readonly string IOS_AD_CONFIG_EXPORT_PATH =
 			Path.Combine(IOS_CONFIG_EXPORT_PATH, $"{AD_CONFIG_IOS_DEFAULT_NAME}.asset");
 		public static readonly string ANDROID_AD_CONFIG_LOAD_PATH =
-			Path.Combine("ELSdkConfig/Android", AD_CONFIG_ANDROID_DEFAULT_NAME);
+			Path.Combine("ESdkConfig/Android", AD_CONFIG_ANDROID_DEFAULT_NAME);
 		public static readonly string IOS_AD_CONFIG_LOAD_PATH =
-			Path.Combine("ELSdkConfig/iOS", AD_CONFIG_IOS_DEFAULT_NAME);
+			Path.Combine("ESdkConfig/iOS", AD_CONFIG_IOS_DEFAULT_NAME);
 
 		public static readonly string GRADLE_PROJECT_IN_PROJECT_PATH =
 			Path.Combine(ANDROID_FILE_PATH, GRADLE_PROJECT_NAME);

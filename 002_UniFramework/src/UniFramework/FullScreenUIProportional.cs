@@ -14,7 +14,7 @@ namespace UniFramework
         {
             m_UITotalSize = SingleMonoInstance<UIAdapterModule>.Instance.uiTotalAreaRect.size;
             m_RT = GetComponent<RectTransform>();
-            m_OriginalSize = m_RT.sizeDelta;
+            m_OriginalSize = m_RT.rect.size;
         }
         void OnEnable()
         {

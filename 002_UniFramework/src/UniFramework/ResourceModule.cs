@@ -85,7 +85,15 @@ namespace UniFramework
 
 		public void LoadAsset(string location, LoadAssetCallbacks loadAssetCallbacks, object userData)
 		{
-			object loadedAsset = LoadAsset<UnityEngine.Object>(location);
+			object loadedAsset = null;
+			try
+			{
+				loadedAsset = LoadAsset<UnityEngine.Object>(location);
+			}
+			catch (GameFrameworkException) when (loadAssetCallbacks.LoadAssetFailureCallback != null)
+			{
+				// The failure callback below reports it; without one the exception goes on.
+			}
 			if (loadedAsset != null)
 			{
 				// Duration is reported as 0 because the load has already finished synchronously.
@@ -359,9 +367,6 @@ namespace UniFramework
 		/// </summary>
 		public void UnloadUnusedAssets()
 		{
-			// This also removes every registered Addressables locator, so keys cannot resolve
-			// again until catalogs are reloaded.
-			Addressables.ClearResourceLocators();
 			Resources.UnloadUnusedAssets();
 		}
 	}

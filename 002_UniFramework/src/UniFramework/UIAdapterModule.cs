@@ -211,18 +211,16 @@ namespace UniFramework
                 return;
             }
 
-            // Per-axis factors from screen pixels to reference units; the results below are
+            // The safe rect is already in UI units, those of the canvas; the results below are
             // truncated to whole units.
-            float x_rate = canvasScaler.referenceResolution.x / Screen.width;
-            float y_rate = canvasScaler.referenceResolution.y / Screen.height;
-            float rect_x = (int)(safeRect.position.x * x_rate);
-            float rect_y = (int)(safeRect.position.y * y_rate);
-            float rect_width = (int)(safeRect.size.x * x_rate);
-            float rect_height = (int)(safeRect.size.y * y_rate);
-            // Right and top insets are what remains of the reference size past the rect; offsetMax
+            float rect_x = (int)safeRect.position.x;
+            float rect_y = (int)safeRect.position.y;
+            float rect_width = (int)safeRect.size.x;
+            float rect_height = (int)safeRect.size.y;
+            // Right and top insets are what remains of the UI total area past the rect; offsetMax
             // takes them negated.
-            float padding_right = canvasScaler.referenceResolution.x - rect_width - rect_x;
-            float padding_top = canvasScaler.referenceResolution.y - rect_height - rect_y;
+            float padding_right = uiTotalAreaRect.width - rect_width - rect_x;
+            float padding_top = uiTotalAreaRect.height - rect_height - rect_y;
             RectTransform rect = UIRoot.transform as RectTransform;
             if (rect != null)
             {

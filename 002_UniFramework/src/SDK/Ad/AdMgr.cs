@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 
+using UniFramework.Utils;
 using UnityEngine.Events;
 
 namespace SDK.Ad
@@ -319,6 +320,11 @@ namespace SDK.Ad
             this.adType  = adType;
             eventType = adEventType;
             adPlaceId = placeId;
+            // The extra text of a load failure or a revenue event is its payload, as JSON.
+            if (adEventType == AdEventType.ON_AD_LOAD_FAILED)
+                msg = JsonUtil.ToObject<EAdLoadFailedMsg>(extra);
+            else if (adEventType == AdEventType.ON_AD_REVENUE_PAINED)
+                revenueMsg = JsonUtil.ToObject<EAdRevenuePainedMsg>(extra);
         }
     }
 }

@@ -112,6 +112,13 @@ namespace SDK.Common
                     return;
                 }
 
+                // On iOS the Apple bridges take the config instead of the Android helper.
+                if (Application.platform == RuntimePlatform.IPhonePlayer)
+                {
+                    InitSDK(jsonStr);
+                    return;
+                }
+
                 // Disposed after the call to release the JNI class reference.
                 using (AndroidJavaClass jc = new AndroidJavaClass("com.el.el_library.SDKHelper"))
                 {

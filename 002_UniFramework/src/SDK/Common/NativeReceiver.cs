@@ -156,7 +156,7 @@ namespace SDK.Common
 
         private void OnDestroy()
         {
-            INSTANCE = null;
+            if (INSTANCE == this) INSTANCE = null;
         }
     }
 }

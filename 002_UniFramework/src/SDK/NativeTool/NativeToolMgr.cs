@@ -3,19 +3,19 @@ using UnityEngine;
 
 namespace SDK.NativeTool {
     /// <summary>
-    /// Facade for native tools. The backend is always the Android one, so constructing this type
-    /// outside Android fails wherever the JNI calls fail.
+    /// Facade for native tools. The backend is the Android one on Android and the iOS one, which
+    /// makes no native calls, elsewhere.
     /// </summary>
     public class NativeToolMgr : INativeToolMgr {
 
         public static readonly NativeToolMgr INSTANCE = new NativeToolMgr();
         
         /// <summary>
-        /// Static initialization runs the Android constructor, which makes the JNI lookup, on first
-        /// use of this class.
+        /// Static initialization picks the backend on first use of this class; on Android its
+        /// constructor makes the JNI lookup.
         /// </summary>
         private static readonly INativeToolMgr MGR =
-            new AndroidNativeToolMgr();
+            Application.platform == RuntimePlatform.Android ? new AndroidNativeToolMgr() : new iOSNativeToolMgr();
 
         
         public void DoInit() {

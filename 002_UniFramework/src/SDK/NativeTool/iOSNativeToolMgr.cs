@@ -42,11 +42,12 @@ namespace SDK.NativeTool {
         }
 
         /// <summary>
-        /// Takes the last two characters of the culture name, for example "en-US" gives "US". A
-        /// name shorter than two characters throws.
+        /// Takes the region, the last part of the culture name when it has two letters, for example
+        /// "en-US" and "zh-Hans-CN" give "US" and "CN". A name without one gives "".
         /// </summary>
         public string GetCountryCode() {
-            return CultureInfo.CurrentCulture.Name.Substring(CultureInfo.CurrentCulture.Name.Length - 2);
+            var parts = CultureInfo.CurrentCulture.Name.Split('-');
+            return parts.Length > 1 && parts[parts.Length - 1].Length == 2 ? parts[parts.Length - 1] : "";
         }
 
         public void OpenUrl(string url) {

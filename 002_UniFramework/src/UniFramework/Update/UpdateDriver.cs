@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using Cysharp.Threading.Tasks;
 using UnityEngine;
 
@@ -15,6 +16,12 @@ namespace UniFramework.Update
 
         //自身实体
         private GameObject m_Entity;
+
+        // Listeners whose deferred add has not run yet; a remove before it runs cancels the add.
+        private readonly List<Action<float>> m_PendingUpdateListeners = new List<Action<float>>();
+        private readonly List<Action<float>> m_PendingFixedUpdateListeners = new List<Action<float>>();
+        private readonly List<Action<float>> m_PendingLateUpdateListeners = new List<Action<float>>();
+
         /// <summary>
         /// Recreates the host object if it was destroyed, e.g. after Shutdown.
         /// </summary>
@@ -116,6 +123,7 @@ namespace UniFramework.Update
         {
             // Registration is deferred by one frame, so a listener added now misses the current
             // frame's tick.
+            m_PendingUpdateListeners.Add(action);
             AddUpdateListenerImp(action).Forget();
         }
 
@@ -123,15 +131,16 @@ namespace UniFramework.Update
         {
             //加Yield是因为某些时候Awake中调用该方法 内部m_Behaviour尚未初始化完毕导致空指针
             await UniTask.Yield();
-            // A Remove called before this runs finds nothing to remove, and the listener is added
-            // afterwards anyway.
-            m_Behaviour.AddUpdateListener(action);
+            // A Remove called before this runs has taken the listener out of the pending list.
+            if (m_PendingUpdateListeners.Remove(action))
+                m_Behaviour.AddUpdateListener(action);
         }
 
         //监听循环
         public void AddFixedUpdateListener(Action<float> action)
         {
             // Deferred to LastEarlyUpdate, so the listener can join before the next FixedUpdate.
+            m_PendingFixedUpdateListeners.Add(action);
             AddFixedUpdateListenerImp(action).Forget();
         }
 
@@ -139,12 +148,14 @@ namespace UniFramework.Update
         {
             //加Yield是因为某些时候Awake中调用该方法 内部m_Behaviour尚未初始化完毕导致空指针
             await UniTask.Yield(PlayerLoopTiming.LastEarlyUpdate);
-            m_Behaviour.AddFixedUpdateListener(action);
+            if (m_PendingFixedUpdateListeners.Remove(action))
+                m_Behaviour.AddFixedUpdateListener(action);
         }
 
         //监听循环
         public void AddLateUpdateListener(Action<float> action)
         {
+            m_PendingLateUpdateListeners.Add(action);
             AddLateUpdateListenerImp(action).Forget();
         }
 
@@ -152,27 +163,31 @@ namespace UniFramework.Update
         {
             //加Yield是因为某些时候Awake中调用该方法 内部m_Behaviour尚未初始化完毕导致空指针
             await UniTask.Yield();
-            m_Behaviour.AddLateUpdateListener(action);
+            if (m_PendingLateUpdateListeners.Remove(action))
+                m_Behaviour.AddLateUpdateListener(action);
         }
 
         //取消监听update
         public void RemoveUpdateListener(Action<float> action)
         {
-            // Not deferred, unlike Add: removing right after adding in the same frame does not
-            // cancel the add.
-            m_Behaviour.RemoveUpdateListener(action);
+            // Not deferred, unlike Add: removing right after adding in the same frame cancels the
+            // pending add.
+            if (!m_PendingUpdateListeners.Remove(action))
+                m_Behaviour.RemoveUpdateListener(action);
         }
 
         //取消监听fixedUpdate
         public void RemoveFixedUpdateListener(Action<float> action)
         {
-            m_Behaviour.RemoveFixedUpdateListener(action);
+            if (!m_PendingFixedUpdateListeners.Remove(action))
+                m_Behaviour.RemoveFixedUpdateListener(action);
         }
 
         //取消监听lateUpdate
         public void RemoveLateUpdateListener(Action<float> action)
         {
-            m_Behaviour.RemoveLateUpdateListener(action);
+            if (!m_PendingLateUpdateListeners.Remove(action))
+                m_Behaviour.RemoveLateUpdateListener(action);
         }
 
         //监听 OnApplicationPause

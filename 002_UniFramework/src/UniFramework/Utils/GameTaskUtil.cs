@@ -40,7 +40,6 @@ namespace UniFramework.Utils
         private void AddTaskToTempList(PeTimeTask task)
         {
             this.m_TMPTaskList.Add(task);
-            this.m_TidList.Add(task.id);
         }
 
         private void AddTempToOfficeList()
@@ -223,13 +222,17 @@ namespace UniFramework.Utils
             var peTimeTask = new PeTimeTask(taskId, destTime, callBack, count, delay);
 
             var isRep = false;
+            PeTimeTask oldTask = null;
 
             IterateTempTaskList(task =>
             {
                 if (task.id != taskId)
                     return;
                 isRep = true;
+                oldTask = task;
             });
+            if (isRep)
+                m_TMPTaskList[m_TMPTaskList.IndexOf(oldTask)] = peTimeTask;
 
             if (!isRep)
             {
@@ -238,10 +241,13 @@ namespace UniFramework.Utils
                     if (task.id != taskId)
                         return;
                     isRep = true;
+                    oldTask = task;
                 });
+                if (isRep)
+                    m_NormalTaskList[m_NormalTaskList.IndexOf(oldTask)] = peTimeTask;
             }
 
-            // Returns whether a task with taskId exists.
+            // The new task takes the found one's place; returns whether a task with taskId exists.
             return isRep;
         }
         private void RemoveTaskId(int taskId)

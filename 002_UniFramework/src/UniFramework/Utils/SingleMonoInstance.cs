@@ -43,8 +43,9 @@ namespace UniFramework.Utils
             }
             else
             {
-                // A duplicate destroys its own object, yet DoAwake still runs on it this frame.
+                // A duplicate destroys its own object and skips DoAwake.
                 Object.Destroy(gameObject);
+                return;
             }
 
             DoAwake();
