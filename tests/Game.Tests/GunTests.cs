@@ -68,13 +68,14 @@ namespace Game.Tests
             Assert.Null(Object.FindObjectOfType<WeaponController>());
         }
 
-        private static WeaponController SpawnAlone(string gun)
+        private static WeaponController SpawnAlone(string gun, System.Action<GameObject> edit = null)
         {
             Harness.Reset();
             var cam = new GameObject("Main Camera") { tag = "MainCamera" };
             cam.AddComponent<Camera>();
             cam.transform.position = new Vector3(0, 0, -3);
             var template = (GameObject)AssetFiles.Load($"Assets/Res/Module/GunGame/Weapon/{gun}.prefab", typeof(GameObject));
+            edit?.Invoke(template);
             return Object.Instantiate(template).transform.GetChild(1).GetComponent<WeaponController>();
         }
 
@@ -123,6 +124,152 @@ namespace Game.Tests
 
             Stroke(0.02f);
             Assert.Equal(new[] { 0, 1 }, progress);
+        }
+
+        private static Texture2D Filled(Color c)
+        {
+            var tex = new Texture2D(4, 4);
+            tex.SetPixels(Enumerable.Repeat(c, 16).ToArray());
+            return tex;
+        }
+
+        /// <summary>
+        /// A quarter-strength brush adds a quarter of full paint to what a pixel has: three passes over the slide
+        /// (0.75) stay below the 0.8 that counts as painted, the fourth finishes it.
+        /// </summary>
+        [Fact]
+        public void Paint_LightBrushAddsUpOverPasses()
+        {
+            var w = SpawnAlone("Gun_M1911", t => t.transform.Find("Weapon/Slide").GetComponent<TexExchangeOmni>().Brush = Filled(new Color(0.75f, 0.75f, 0.75f)));
+            var progress = new List<int>();
+            GameEvent.AddEventListener<PartRepairUIData>(GunEvent.UPDATE_PROGRESS, d => progress.Add(d.progress));
+            w.SwitchState(WeaponState.Sand);
+            var slide = Part(w, "Slide");
+            GameEvent.Send(GunInputEvent.ON_WORLD_CLICK, slide);
+            var face = slide.GetComponent<Collider>().bounds;
+            void Pass()
+            {
+                foreach (var v in new[] { 0.02f, 0.25f, 0.5f, 0.75f })
+                    foreach (var u in new[] { 0.125f, 0.5f, 0.875f })
+                        GameEvent.Send(GunInputEvent.ON_DRAGGING, new TouchData { NormalizedPosition = Camera.main.WorldToScreenPoint(face.min + Vector3.Scale(face.size, new Vector3(u, v, 0))) });
+            }
+
+            Pass();
+            Pass();
+            Pass();
+            EngineLoop.RunSeconds(5f);
+            Assert.Equal(new[] { 0 }, progress);
+            Pass();
+            EngineLoop.RunSeconds(5f);
+            Assert.Equal(new[] { 0, 1 }, progress);
+        }
+
+        /// <summary>A part mask whose bottom row lies wholly in the part readies the part without an error.</summary>
+        [Fact]
+        public void Paint_PartMaskWithFullBottomRowLoads()
+        {
+            var errors = new List<string>();
+            Application.LogCallback onLog = (text, stack, type) => { if (type == LogType.Exception) errors.Add(text); };
+            Application.logMessageReceived += onLog;
+            SpawnAlone("Gun_M1911", t => t.transform.Find("Weapon/Slide").GetComponent<TexExchangeOmni>().MeshInTex = Filled(Color.white));
+            Application.logMessageReceived -= onLog;
+            Assert.Empty(errors);
+        }
+
+        /// <summary>A drag reports its start at the press point, and a quick swipe is no tap; a tap after it still is.</summary>
+        [Fact]
+        public void TouchField_SwipeStartsAtItsPointAndIsNoTap()
+        {
+            Harness.Reset();
+            new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+            var view = new GameObject("View");
+            var rect = view.AddComponent<RectTransform>();
+            rect.SetParent(UIModule.Instance.Root, false);
+            rect.anchorMin = Vector2.zero;
+            rect.anchorMax = Vector2.one;
+            rect.sizeDelta = Vector2.zero;
+            var field = view.AddComponent<TouchField>();
+            var started = new List<Vector2>();
+            int taps = 0;
+            field.OnTouchStart.AddListener(d => started.Add(d.Viewport));
+            field.OnTouch.AddListener(d => taps++);
+
+            Vector2 a = new Vector2(375, 667), b = new Vector2(375, 1000);
+            EventSystem.PointerDown(view, a);
+            EventSystem.BeginDrag(view, a);
+            EventSystem.Drag(view, b);
+            EventSystem.EndDrag(view, b);
+            EventSystem.PointerUp(view, b);
+            Assert.Equal(new[] { new Vector2(0.5f, 0.5f) }, started);
+            Assert.Equal(0, taps);
+
+            EngineLoop.RunSeconds(1f);
+            EventSystem.PointerDown(view, a);
+            EventSystem.PointerUp(view, a);
+            Assert.Equal(1, taps);
+        }
+
+        /// <summary>
+        /// A held part turns by the drag's offset from where it started: holding still adds no more turn, and
+        /// going back to the start point turns it back.
+        /// </summary>
+        [Fact]
+        public void PartRotate_FollowsDragOffset()
+        {
+            var w = SpawnAlone("Gun_M1911");
+            EngineLoop.Frame();
+            var slide = Part(w, "Slide").transform;
+            w.GetComponent<WeaponPartRotate>().SetObjRot(slide.gameObject);
+            var start = slide.rotation;
+            var touch = new TouchData { Position = new Vector2(20, 0) };
+            GameEvent.Send(GunInputEvent.ON_DRAG_START, touch);
+            GameEvent.Send(GunInputEvent.ON_DRAGGING, touch);
+            var turned = slide.rotation;
+            GameEvent.Send(GunInputEvent.ON_DRAGGING, touch);
+            Assert.Equal(10f, Quaternion.Angle(start, turned), 2);
+            Assert.Equal(0f, Quaternion.Angle(turned, slide.rotation), 2);
+
+            touch.Position = Vector2.zero;
+            GameEvent.Send(GunInputEvent.ON_DRAGGING, touch);
+            Assert.Equal(0f, Quaternion.Angle(start, slide.rotation), 2);
+        }
+
+        /// <summary>A jump-rotate lifts a part by the relative height asked for, wherever it stands.</summary>
+        [Fact]
+        public void PartJump_RisesByRelativeHeight()
+        {
+            var w = SpawnAlone("Gun_M1911");
+            var slide = Part(w, "Slide").transform;
+            slide.position += Vector3.up;
+            float startY = slide.position.y, top = startY;
+            bool done = false;
+            w.StartCoroutine(WeaponPartRotate.SmoothJumpRotateAround(slide, slide.eulerAngles, slide.position, 0.1f, 0.3f, () => done = true));
+            while (!done)
+            {
+                EngineLoop.Frame();
+                top = Mathf.Max(top, slide.position.y);
+            }
+            Assert.Equal(0.1f, top - startY, 2);
+        }
+
+        /// <summary>On a part, the wood-sand brush lies along the surface it touches, wherever the touch is.</summary>
+        [Fact]
+        public void BrushTool_LiesAlongTouchedSurface()
+        {
+            Harness.Reset();
+            var scene = (GameObject)AssetFiles.Load("Assets/Res/Module/GunGame/GunBG/GunSceneBG_2.prefab", typeof(GameObject));
+            var stage = Object.Instantiate(scene.transform.Find("Stage_WoodSand").gameObject);
+            stage.SetActive(true);
+            EngineLoop.Frame();
+            var place = (RaycastHitDataEventChannelSO)AssetFiles.Load(Channels + "PlaceTool.asset", typeof(RaycastHitDataEventChannelSO));
+            var normal = new Vector3(0, 1, -1).normalized;
+            var hit = new RaycastHit { point = new Vector3(0.2f, 0.1f, 0.5f), normal = normal };
+            for (int i = 0; i < 180; i++)
+            {
+                place.RaiseEvent(new Ray(Vector3.zero, Vector3.forward), true, hit);
+                EngineLoop.Frame();
+            }
+            Assert.Equal(0f, Vector3.Dot(stage.transform.Find("Brush").forward, normal), 2);
         }
     }
 }

@@ -100,7 +100,7 @@ namespace GunAssembly
                 // brush's roll does not flip between frames.
                 var up = Vector3.Cross(-hit.normal, transform.right);
                 up = up.y < 0 ? -up : up;
-                targetRotation = Quaternion.LookRotation(hit.point + up, hit.normal);
+                targetRotation = Quaternion.LookRotation(up, hit.normal);
                 _shouldFXPlay = true;
                 if (_toolFX && !_toolFX.isPlaying)
                     _toolFX.Play();

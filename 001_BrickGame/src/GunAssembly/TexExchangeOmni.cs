@@ -92,7 +92,7 @@ namespace GunAssembly
 
                 var colors = MeshInTex.GetPixels();
                 int logicH = 0;
-                int logicW = 0;
+                int logicW = -1;
                 for (int i = 0; i < colors.Length; i++)
                 {
                     // Pixels with red above 0.5 belong to the part; GetPixels is row-major from
@@ -174,7 +174,8 @@ namespace GunAssembly
                 mat.renderQueue = lastMat.renderQueue + 1;
 
                 //添加碰撞，后续实现点击需要使用
-                mesh.gameObject.AddComponent<MeshCollider>();
+                if (mesh.GetComponent<MeshCollider>() == null)
+                    mesh.gameObject.AddComponent<MeshCollider>();
             }
 
             //初始化遮罩为全黑
@@ -262,7 +263,7 @@ namespace GunAssembly
                         int offsetIndex = realY * tex.width + realX;
 
                         //取出需要叠合的相应颜色
-                        float value = maskCol.r + byteCollection[offsetIndex].r;
+                        float value = maskCol.r + byteCollection[offsetIndex].r / 255f;
 
                         //将原图设定为亮色
                         byteCollection[offsetIndex] = new Color(value, value, value, 1);
@@ -365,7 +366,7 @@ namespace GunAssembly
 
         public float GetExchangePercent()
         {
-            return GetPercentWithoutBWTex(color => color.r >= _exchangePercentageTarget);
+            return GetExchangePercent(color => color.r >= _exchangePercentageTarget);
         }
 
         /// <summary>

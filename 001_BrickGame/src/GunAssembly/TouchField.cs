@@ -73,6 +73,11 @@ namespace GunAssembly
             }
         }
 
+        private void OnDestroy()
+        {
+            _tweener?.Kill();
+        }
+
         public void OnDrag(PointerEventData eventData)
         {
             _touchData.Position = eventData.position;
@@ -133,6 +138,9 @@ namespace GunAssembly
             }
 
             _touchData.StartPos = eventData.position;
+            _touchData.Position = eventData.position;
+            // A press that turns into a drag is no tap.
+            _startPressTime = float.NegativeInfinity;
             DoDrag(eventData.delta);
             this.OnTouchStart?.Invoke(GetTouchData());
 

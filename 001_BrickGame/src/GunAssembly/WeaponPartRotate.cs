@@ -15,16 +15,27 @@ namespace GunAssembly
         private WeaponController _weapon;
         private GameObject _partActive;
         private Vector3 _pivot;
+        /// <summary>
+        /// The turn already applied in the current drag.
+        /// </summary>
+        private Quaternion _dragRot = Quaternion.identity;
         private void OnEnable()
         {
             // Subscribed while enabled and removed in OnDisable, so a disabled component gets no
             // drag events.
+            GameEvent.AddEventListener<TouchData>(GunInputEvent.ON_DRAG_START, OnRotateStart);
             GameEvent.AddEventListener<TouchData>(GunInputEvent.ON_DRAGGING, OnRotate);
         }
 
         private void OnDisable()
         {
+            GameEvent.RemoveEventListener<TouchData>(GunInputEvent.ON_DRAG_START, OnRotateStart);
             GameEvent.RemoveEventListener<TouchData>(GunInputEvent.ON_DRAGGING, OnRotate);
+        }
+
+        private void OnRotateStart(TouchData touchData)
+        {
+            _dragRot = Quaternion.identity;
         }
 
         private void Start()
@@ -44,8 +55,10 @@ namespace GunAssembly
                           _weapon.ObjPickUpSettings.sensitivity;
             pos = new Vector2(Mathf.Clamp(pos.x, -_weapon.ObjPickUpSettings.clamp, _weapon.ObjPickUpSettings.clamp), Mathf.Clamp(pos.y, -_weapon.ObjPickUpSettings.clamp, _weapon.ObjPickUpSettings.clamp));
             // Horizontal drag turns about Y. Vertical drag turns about X with its sign inverted.
+            // Only the change from the turn already applied in this drag is added.
             Quaternion rot = Quaternion.Euler(-pos.y, pos.x, 0);
-            RotateAround(_partActive.transform, _pivot, rot);
+            RotateAround(_partActive.transform, _pivot, rot * Quaternion.Inverse(_dragRot));
+            _dragRot = rot;
         }
 
         public void SetObjRot(GameObject obj)
@@ -84,7 +97,7 @@ namespace GunAssembly
             Quaternion targetRotation = Quaternion.Euler(targetEulerRotation);
             Vector3 startPosition = transform.position;
             Quaternion prevRotation = startRotation;
-            float jumpHeight = transform.position.y + relativeJumpHeight;
+            float jumpHeight = relativeJumpHeight;
             while (time < duration)
             {
                 float t = Mathf.Clamp01(time / duration);
@@ -101,6 +114,10 @@ namespace GunAssembly
                 time += Time.deltaTime;
                 yield return null;
             }
+            // The loop stops short of t = 1, so the last step lands the part on its target.
+            GetRotateAroundTrans(targetPosition, transform.rotation, collider.bounds.center, targetRotation * Quaternion.Inverse(prevRotation), out Vector3 endPos, out Quaternion endRot);
+            transform.position = endPos;
+            transform.rotation = endRot;
             onComplete?.Invoke();
         }
 
