@@ -633,10 +633,10 @@ namespace BrickGame.Battle
 
             int move = 0;
             //调整位置, 往下滑动
-            for (int p = 0; p < placeDataList.Count; p++)
+            for (int p = 0; p < placeDataList.Count + move; p++)
             {
                 // Each dropped item shrinks the list, so the index is shifted back by the number
-                // dropped so far and the loop counter is stepped back to revisit the same slot.
+                // dropped so far, which revisits the same slot.
                 int index = p - move;
 
                 PlaceData placeData = placeDataList[index];
@@ -674,7 +674,6 @@ namespace BrickGame.Battle
                     // shifting above is needed.
                     placeDataList = placeDataList.Where((_, idx) => idx != index).ToList();
                     move += 1;
-                    p -= 1;
                 }
             }
             return placeDataList;
@@ -763,6 +762,12 @@ namespace BrickGame.Battle
 
         private void ClearEntity()
         {
+            foreach (var p in m_RecoverEntityDict.Values)
+            {
+                UnityEngine.GameObject.Destroy(p.gameObject);
+            }
+            m_RecoverEntityDict.Clear();
+            m_RecoverEntityRows.Clear();
             if (EntityDict.IsNullOrEmpty())
                 return;
 
