@@ -147,6 +147,8 @@ namespace BrickGame.Battle
         
         private void CopyColliderProperties(Collider2D destinationCollider, Collider2D sourceCollider)
         {
+            // A copy taken back from a pool was hidden, so it is shown again.
+            destinationCollider.gameObject.SetActive(true);
             // Only world position is copied and scale is reset to 1, so source size and points are
             // used as unscaled values.
             destinationCollider.transform.position = sourceCollider.transform.position;
