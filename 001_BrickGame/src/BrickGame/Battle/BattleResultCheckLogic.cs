@@ -122,8 +122,8 @@ namespace BrickGame.Battle
         {
             bool isFinish = true;
             // Keys of the form "prefix_id" check the group or block tallies by id; any other
-            // prefix falls back to the item dictionary given. Keys without an underscore always
-            // check DieItemDict by killData.EntityId, whatever dictionary was passed in.
+            // prefix falls back to the item dictionary given. Keys without an underscore check
+            // the item dictionary given by killData.EntityId.
             foreach (var (key, killData) in KillCheckList)
             {
                 var dieRef = dieDictRef;
@@ -145,7 +145,6 @@ namespace BrickGame.Battle
                 }
                 else
                 {
-                    dieRef = m_EntityData.DieItemDict;
                     entityId = killData.EntityId;       // 使用 entityId 作为 dieDict 的对应 key
                 }
 
