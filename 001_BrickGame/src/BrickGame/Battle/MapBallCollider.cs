@@ -97,16 +97,16 @@ namespace BrickGame.Battle
 
         /// <summary>
         /// Snaps the normal to its larger axis, so bounces off corners act as a flat wall. For
-        /// (0.6, 0.8) the normal becomes (0, 0.8); a tie goes to the Y axis.
+        /// (0.6, 0.8) the normal becomes (0, 1); a tie goes to the Y axis.
         /// </summary>
         private void SimplifyNormal(Vector2 normal, out Vector2 simpleNormal)
         {
-            simpleNormal = Mathf.Abs(normal.x) > Mathf.Abs(normal.y) ? new Vector2(normal.x, 0) : new Vector2(0, normal.y);
+            simpleNormal = (Mathf.Abs(normal.x) > Mathf.Abs(normal.y) ? new Vector2(normal.x, 0) : new Vector2(0, normal.y)).normalized;
         }
         
         /// <summary>
-        /// The normal is not normalised, so with (0, 0.8) the Y part is scaled by 1.64 instead of
-        /// being flipped. Only the direction is used afterwards.
+        /// The normal must be of unit length, so the part along it is flipped. Only the direction
+        /// is used afterwards.
         /// </summary>
         private void CalculateReflect(Vector2 velocity, Vector2 normal, out Vector2 reflect)
         {
