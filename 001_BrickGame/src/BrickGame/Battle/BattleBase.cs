@@ -219,8 +219,8 @@ namespace BrickGame.Battle
         }
 
         /// <summary>
-        /// Removes the system from the dictionary only. An update system stays in
-        /// m_UpdateSystemList and keeps receiving updates.
+        /// Removes the system from the dictionary and, for an update system, from
+        /// m_UpdateSystemList, so it is no longer updated.
         /// </summary>
         public void RemoveSystem<T>() where T : class, IBattleSystem, new()
         {
@@ -228,6 +228,8 @@ namespace BrickGame.Battle
             {
                 system.Dispose();
                 m_SystemDict.Remove(typeof(T));
+                if (system is IBattleUpdateSystem updateSystem)
+                    m_UpdateSystemList.Remove(updateSystem);
             }
         }
 
@@ -293,6 +295,8 @@ namespace BrickGame.Battle
             {
                 logic.Dispose();
                 m_LogicDict.Remove(typeof(T));
+                if (logic is IUpdateLogic updateLogic)
+                    m_UpdateLogicList.Remove(updateLogic);
             }
         }
 
