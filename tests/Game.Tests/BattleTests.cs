@@ -251,5 +251,106 @@ namespace Game.Tests
             check.CheckFailed();
             Assert.Equal(MapConst.BattleResult.Failed, Battle.DataSystem.GetData<BattleMapStateData>().battleResult);
         }
+
+        /// <summary>Rows scrolled out of the top by revives are parked; loading a map again drops them and spawns its own rows.</summary>
+        [Fact]
+        public void MapLoadedAfterRowsWereParkedSpawnsItsRowsAndDropsTheParkedBlocks()
+        {
+            EnterLevel();
+            bool moved = false;
+            Battle.BattleScene.GetController<MapEntityCtrl>().EntityMoveUp(6, () => moved = true).Forget();
+            Assert.True(EngineLoop.RunUntil(() => moved, 10f));
+            Assert.Empty(Entities);
+            m_Statuses.Clear();
+            ((BattleNormal)Battle).ChangeStage().Forget();
+            WaitFor(MapConst.MapStatus.WaitForShot);
+            Assert.Equal(7, Entities.Count);
+            Assert.Equal(7, Object.FindObjectsByType<MapItemCollider>(FindObjectsInactive.Include, FindObjectsSortMode.None).Length);
+        }
+
+        private class CountingLogic : IBattleLogic, IUpdateLogic, IBattleSystem, IBattleUpdateSystem
+        {
+            public int Updates;
+            public void Init(BattleBase battle) { }
+            public void OnUpdate() => Updates++;
+            public void OnLateUpdate() => Updates++;
+            public void Dispose() { }
+        }
+
+        [Fact]
+        public void RemovedLogicAndSystemAreNoLongerUpdated()
+        {
+            var battle = new BattleNormal();
+            var logic = battle.CreateLogic<CountingLogic>();
+            battle.RemoveLogic<CountingLogic>();
+            var system = battle.CreateSystem<CountingLogic>();
+            battle.RemoveSystem<CountingLogic>();
+            battle.OnUpdate();
+            Assert.Equal(0, logic.Updates + system.Updates);
+        }
+
+        [Fact]
+        public void CanCompleteGameCountsTheGivenTargetBricks()
+        {
+            EnterLevel();
+            var check = Battle.GetLogic<BattleResultCheckLogic>();
+            Assert.False(check.CheckCanCompleteGame(new List<string> { "P0" }));
+            Assert.True(check.CheckCanCompleteGame(new List<string> { "P3" }));
+        }
+
+        /// <summary>A spawn row whose first cell is taken leaves that block out and places the rest.</summary>
+        [Fact]
+        public void SpawnRowLeavesOutABlockWithNoFreeCell()
+        {
+            EnterLevel();
+            var ctrl = Battle.BattleScene.GetController<MapEntityCtrl>();
+            ctrl.AddEntity(new PlaceData(new MapPlaceConfig { Id = "X", EntityId = "E1", Pos = new SerializableVector2Int(), Size = new ListVector2Int { 1, 1 } }), MapConst.AddEntityType.Normal);
+            var row = ctrl.GetEntityDataOnRows(new List<int> { 1 }, null);
+            Assert.Equal(new[] { "P1", "P2", "P3", "P4", "P5", "P6" }, row.Select(p => p.Id).OrderBy(id => id));
+        }
+
+        /// <summary>Every rebuild of the blocks' shared collider pushes a ball that overlaps a block out below it.</summary>
+        [Fact]
+        public void ColliderRebuildPushesAnOverlappingBallOutOfABlock()
+        {
+            EnterLevel();
+            var combine = Battle.BattleScene.GetController<MapEntityColliderCombineCtrl>();
+            var block = Entities["P3"].gameObject.transform.position;
+            var ball = new GameObject("Ball") { layer = LayerMask.NameToLayer("Ball") };
+            ball.AddComponent<CircleCollider2D>().radius = 0.2f;
+            for (int sync = 0; sync < 2; sync++)
+            {
+                ball.transform.position = block;
+                combine.OnEntityChange();
+                combine.OnUpdate();
+                Assert.True(ball.transform.position.y < block.y - 0.5f, $"sync {sync}: {ball.transform.position.y}");
+            }
+        }
+
+        /// <summary>A ball that meets a brick's corner from below is sent back down with its sideways speed kept.</summary>
+        [Fact]
+        public void BallOffABrickCornerFlipsOnlyItsVerticalSpeed()
+        {
+            Harness.Reset();
+            var brick = new GameObject("Brick");
+            brick.AddComponent<BoxCollider2D>();
+            brick.AddComponent<MapItemCollider>().Init(new BlockInitData { ItemId = "B", MaxHP = 3, ItemSizeX = 1, ItemSizeY = 1 });
+            var go = new GameObject("Ball");
+            go.transform.position = new Vector3(-1.65f, -2.7f, 0);
+            var body = go.AddComponent<Rigidbody2D>();
+            body.gravityScale = 0;
+            go.AddComponent<CircleCollider2D>().radius = 0.25f;
+            var ball = go.AddComponent<MapBallCollider>();
+            ball.Init();
+            body.linearVelocity = new Vector2(1, 2).normalized * 5f;
+            ball.SpeedSqr = 25f;
+            for (int frame = 0; frame < 60 && ball.BallHitCount == 0; frame++)
+            {
+                EngineLoop.Frame();
+                Physics2D.Simulate(Time.fixedDeltaTime);
+            }
+            Assert.Equal(1, ball.BallHitCount);
+            Assert.Equal(-2f, body.linearVelocity.y / body.linearVelocity.x, 2);
+        }
 }
 }
