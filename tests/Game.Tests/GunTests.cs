@@ -95,20 +95,17 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// A part is finished only once the brush strokes cover the finish percent (75) of its mesh's samples:
-        /// three of five rows (60%) are not enough, all five are.
+        /// Picks the slide up in the sand stage; the stroke returned drags across its front face at the given
+        /// heights, then waits for the progress check.
         /// </summary>
-        [Fact]
-        public void Paint_FinishesPartOnlyAtThresholdCoverage()
+        private static System.Action<float[]> SandSlide(WeaponController w, List<int> progress)
         {
-            var w = SpawnAlone("Gun_M1911");
-            var progress = new List<int>();
             GameEvent.AddEventListener<PartRepairUIData>(GunEvent.UPDATE_PROGRESS, d => progress.Add(d.progress));
             w.SwitchState(WeaponState.Sand);
             var slide = Part(w, "Slide");
             GameEvent.Send(GunInputEvent.ON_WORLD_CLICK, slide);
             var face = slide.GetComponent<Collider>().bounds;
-            void Stroke(params float[] vs)
+            return vs =>
             {
                 foreach (var v in vs)
                     foreach (var u in new[] { 0.125f, 0.5f, 0.875f })
@@ -117,12 +114,23 @@ namespace Game.Tests
                         GameEvent.Send(GunInputEvent.ON_DRAGGING, new TouchData { NormalizedPosition = p });
                     }
                 EngineLoop.RunSeconds(5f);
-            }
+            };
+        }
 
-            Stroke(0.25f, 0.5f, 0.75f);
+        /// <summary>
+        /// A part is finished only once the brush strokes cover the finish percent (75) of its mesh's samples:
+        /// three of five rows (60%) are not enough, all five are.
+        /// </summary>
+        [Fact]
+        public void Paint_FinishesPartOnlyAtThresholdCoverage()
+        {
+            var progress = new List<int>();
+            var stroke = SandSlide(SpawnAlone("Gun_M1911"), progress);
+
+            stroke(new[] { 0.25f, 0.5f, 0.75f });
             Assert.Equal(new[] { 0 }, progress);
 
-            Stroke(0.02f);
+            stroke(new[] { 0.02f });
             Assert.Equal(new[] { 0, 1 }, progress);
         }
 
@@ -181,27 +189,15 @@ namespace Game.Tests
         [Fact]
         public void Paint_LightBrushAddsUpOverPasses()
         {
-            var w = SpawnAlone("Gun_M1911", t => t.transform.Find("Weapon/Slide").GetComponent<TexExchangeOmni>().Brush = Filled(new Color(0.75f, 0.75f, 0.75f)));
             var progress = new List<int>();
-            GameEvent.AddEventListener<PartRepairUIData>(GunEvent.UPDATE_PROGRESS, d => progress.Add(d.progress));
-            w.SwitchState(WeaponState.Sand);
-            var slide = Part(w, "Slide");
-            GameEvent.Send(GunInputEvent.ON_WORLD_CLICK, slide);
-            var face = slide.GetComponent<Collider>().bounds;
-            void Pass()
-            {
-                foreach (var v in new[] { 0.02f, 0.25f, 0.5f, 0.75f })
-                    foreach (var u in new[] { 0.125f, 0.5f, 0.875f })
-                        GameEvent.Send(GunInputEvent.ON_DRAGGING, new TouchData { NormalizedPosition = Camera.main.WorldToScreenPoint(face.min + Vector3.Scale(face.size, new Vector3(u, v, 0))) });
-            }
+            var pass = SandSlide(SpawnAlone("Gun_M1911", t => t.transform.Find("Weapon/Slide").GetComponent<TexExchangeOmni>().Brush = Filled(new Color(0.75f, 0.75f, 0.75f))), progress);
+            var rows = new[] { 0.02f, 0.25f, 0.5f, 0.75f };
 
-            Pass();
-            Pass();
-            Pass();
-            EngineLoop.RunSeconds(5f);
+            pass(rows);
+            pass(rows);
+            pass(rows);
             Assert.Equal(new[] { 0 }, progress);
-            Pass();
-            EngineLoop.RunSeconds(5f);
+            pass(rows);
             Assert.Equal(new[] { 0, 1 }, progress);
         }
 
