@@ -21,7 +21,7 @@ namespace BrickGame.Battle
         
         public readonly UserTouchData data = new UserTouchData();
 
-        public float clickEventIntervalMillisecond = 0.5f;
+        public float clickEventIntervalMillisecond = 500f;
         private long lastClickMs = 0;
         private bool isClicking;
         private bool canClickAsButton = true;
@@ -76,8 +76,8 @@ namespace BrickGame.Battle
                 return;
             }
 
-            // Clicks that arrive too soon after the last accepted click are dropped, so one tap
-            // raises onClick once.
+            // Clicks that arrive within half a second of the last accepted click are dropped, so
+            // a quick repeated tap raises onClick once.
             long curMillisecond = UtcTime.CurrentTimestamp;
 
             if (curMillisecond - lastClickMs < clickEventIntervalMillisecond)
