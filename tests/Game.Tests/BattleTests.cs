@@ -15,8 +15,6 @@ namespace Game.Tests
     {
         private readonly List<MapConst.MapStatus> m_Statuses = new List<MapConst.MapStatus>();
 
-        private int m_Energy;
-
         private static BattleBase Battle => BattleFactory.CurrentBattle;
 
         /// <summary>Boots the game to Home and taps the level button; returns once the first shot is awaited.</summary>
@@ -28,7 +26,6 @@ namespace Game.Tests
             for (int won = 1; won < level; won++) DataManager.BattleDataTable.OnBattleWin(won);
             GameEvent.Send(NoticeConst.MAP_CURR_LEVEL_CHANGE);
             GameEvent.AddEventListener<MapConst.MapStatus>(BattleEventStatus.MAP_STATUS_CHANGED, m_Statuses.Add);
-            m_Energy = DataManager.ItemDataTable.GetEnergyCount();
             atHome?.Invoke();
             Tap(GameObject.Find("HomeView/SafeArea/Button_LevelEnter"));
             WaitFor(MapConst.MapStatus.WaitForShot);
@@ -43,6 +40,14 @@ namespace Game.Tests
 
         private void WaitFor(MapConst.MapStatus status) =>
             Assert.True(EngineLoop.RunUntil(() => m_Statuses.LastOrDefault() == status, 20f), string.Join(",", m_Statuses));
+
+        /// <summary>Runs frames until the UI object at the path is up (10 s at most) and returns it.</summary>
+        private static GameObject WaitForObject(string path)
+        {
+            GameObject found = null;
+            Assert.True(EngineLoop.RunUntil(() => (found = GameObject.Find(path)) != null, 10f), path);
+            return found;
+        }
 
         /// <summary>A finger drag on the map view from below the shooter to the screen point over world (x, y).</summary>
         private static void Shoot(float x, float y)
@@ -62,21 +67,21 @@ namespace Game.Tests
         [Fact]
         public void ShotBreaksTargetWinsSavesLevelAndNextEntersLevel2()
         {
-            EnterLevel();
+            int energy = 0;
+            EnterLevel(1, () => energy = DataManager.ItemDataTable.GetEnergyCount());
             Assert.Equal(1, Battle.Config.id);
             Shoot(3.5f, 3f);
             WaitFor(MapConst.MapStatus.BattleWin);
             Assert.DoesNotContain("P3", Entities.Keys);
             Assert.Equal(50, Entities["P0"].ItemCollider.HP);
             Assert.Equal(2, DataManager.BattleDataTable.GetCurrMainLevel());
-            Assert.Equal(m_Energy + 1, DataManager.ItemDataTable.GetEnergyCount());
-            GameObject next = null;
-            Assert.True(EngineLoop.RunUntil(() => (next = GameObject.Find("BattleResultViewWin/SafeArea/Button_Next")) != null, 10f));
+            Assert.Equal(energy + 1, DataManager.ItemDataTable.GetEnergyCount());
+            var next = WaitForObject("BattleResultViewWin/SafeArea/Button_Next");
             m_Statuses.Clear();
             Tap(next);
             WaitFor(MapConst.MapStatus.WaitForShot);
             Assert.Equal(2, Battle.Config.id);
-            Assert.Equal(m_Energy, DataManager.ItemDataTable.GetEnergyCount());
+            Assert.Equal(energy, DataManager.ItemDataTable.GetEnergyCount());
         }
 
         /// <summary>A won level's Assemble leaves the battle for the repair of the gun its part belongs to (level 1's part 10001: gun 10).</summary>
@@ -86,9 +91,7 @@ namespace Game.Tests
             EnterLevel();
             Shoot(3.5f, 3f);
             WaitFor(MapConst.MapStatus.BattleWin);
-            GameObject assemble = null;
-            Assert.True(EngineLoop.RunUntil(() => (assemble = GameObject.Find("BattleResultViewWin/SafeArea/Button_Assemble")) != null, 10f));
-            Tap(assemble);
+            Tap(WaitForObject("BattleResultViewWin/SafeArea/Button_Assemble"));
             GunAssembly.WeaponController weapon = null;
             Assert.True(EngineLoop.RunUntil(() => (weapon = Object.FindObjectOfType<GunAssembly.WeaponController>()) != null, 20f));
             Assert.Equal(GameState.Gun, Object.FindObjectOfType<GameApp>().GameStateMachine.CurrentStateName);
@@ -121,10 +124,8 @@ namespace Game.Tests
                 Shoot(3.5f, 3f);
                 WaitFor(MapConst.MapStatus.BattleWin);
                 Assert.Contains("[Audio] play SFX_Block_Hit", printed.ToString());
-                GameObject home = null;
-                Assert.True(EngineLoop.RunUntil(() => (home = GameObject.Find("BattleResultViewWin/SafeArea/Button_Home")) != null, 10f));
-                Tap(home);
-                Assert.True(EngineLoop.RunUntil(() => GameObject.Find("HomeView/SafeArea/Button_Setting") != null, 10f));
+                Tap(WaitForObject("BattleResultViewWin/SafeArea/Button_Home"));
+                WaitForObject("HomeView/SafeArea/Button_Setting");
                 Music();
                 Assert.False(music.isPlaying);
             }
@@ -154,7 +155,7 @@ namespace Game.Tests
             Shoot(3.5f, 3f);
             WaitFor(MapConst.MapStatus.BattleWin);
             Assert.Equal(3, DataManager.BattleDataTable.GetCurrMainLevel());
-            Assert.True(EngineLoop.RunUntil(() => GameObject.Find("BattleResultViewWin/SafeArea/Button_Next") != null, 10f));
+            WaitForObject("BattleResultViewWin/SafeArea/Button_Next");
         }
 
         [Fact]
@@ -168,9 +169,8 @@ namespace Game.Tests
                 WaitFor(round == 0 ? MapConst.MapStatus.WaitForShot : MapConst.MapStatus.BattleFailed);
             }
             Assert.Equal(MapConst.BattleResult.Failed, Battle.DataSystem.GetData<BattleMapStateData>().battleResult);
-            var ok = GameObject.Find("BattleMapReCoverWindow/SafeArea/Image/Button_OK");
-            Assert.True(EngineLoop.RunUntil(() => (ok = GameObject.Find("BattleMapReCoverWindow/SafeArea/Image/Button_OK")) != null, 10f));
-            Assert.Equal("100", GameObject.Find("BattleMapReCoverWindow/SafeArea/Image/Button_OK/Text (TMP)_CoinCount").GetComponent<TMPro.TextMeshProUGUI>().text);
+            var ok = WaitForObject("BattleMapReCoverWindow/SafeArea/Image/Button_OK");
+            Assert.Equal("100", ok.transform.Find("Text (TMP)_CoinCount").GetComponent<TMPro.TextMeshProUGUI>().text);
             Tap(ok);
             WaitFor(MapConst.MapStatus.WaitForShot);
             Assert.Contains(MapConst.MapStatus.BattleRecover, m_Statuses);
@@ -259,7 +259,7 @@ namespace Game.Tests
             EnterLevel();
             Shoot(3.5f, 3f);
             WaitFor(MapConst.MapStatus.BattleWin);
-            Assert.True(EngineLoop.RunUntil(() => GameObject.Find("BattleResultViewWin/SafeArea/Button_Next") != null, 10f));
+            WaitForObject("BattleResultViewWin/SafeArea/Button_Next");
             Assert.True(EngineLoop.RunUntil(() => GameObject.Find("BattleResultViewWin/SafeArea/SliderContent/GameObject_SliderItemGunPart/Image_FillGunPart")?.GetComponent<UnityEngine.UI.Image>().fillAmount == 1f, 3f));
         }
 

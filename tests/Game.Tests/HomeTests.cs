@@ -1,5 +1,4 @@
 using System.IO;
-using System.Linq;
 using BrickGame;
 using BrickGame.Gun;
 using UniFramework;
