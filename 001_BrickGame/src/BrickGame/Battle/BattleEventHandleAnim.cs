@@ -47,14 +47,14 @@ namespace BrickGame.Battle
             m_AnimLogic.RunItemHurtAnim(mapItem);
         }
 
-        void RunMapItemNotDestroyHitAnim(MapItem obj)
+        void RunMapItemNotDestroyHitAnim(MapItem mapItem)
         {
-            m_AnimLogic.RunNotDestroyHitAnim(obj);
+            m_AnimLogic.RunNotDestroyHitAnim(mapItem);
         }
 
-        void RunMapItemDestroyAnim(MapItem obj)
+        void RunMapItemDestroyAnim(MapItem mapItem)
         {
-            m_AnimLogic.RunDestroyAnim(obj);
+            m_AnimLogic.RunDestroyAnim(mapItem);
         }
 
         void PlayHurtTextAni(BattleHurtInfo info)

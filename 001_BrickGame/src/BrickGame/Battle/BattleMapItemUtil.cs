@@ -39,9 +39,9 @@ namespace BrickGame.Battle
         /// </summary>
         public static MapItem CreateCollider(GameObject item, MapConst.BlockType blockType)
         {
-            if (m_BlockColliderDict.TryGetValue(blockType, out var coll))
+            if (m_BlockColliderDict.TryGetValue(blockType, out var colliderType))
             {
-                return item.AddComponent(coll) as MapItem;
+                return item.AddComponent(colliderType) as MapItem;
             }
             else
             {
@@ -55,9 +55,9 @@ namespace BrickGame.Battle
         /// </summary>
         public static void SetLayer(GameObject item, MapConst.BlockDestroyType destroyType)
         {
-            if (m_BlockLayerDict.TryGetValue(destroyType, out var str))
+            if (m_BlockLayerDict.TryGetValue(destroyType, out var layerName))
             {
-                RendererUtil.SetAllLayer(item.transform, LayerMask.NameToLayer(str));
+                RendererUtil.SetAllLayer(item.transform, LayerMask.NameToLayer(layerName));
             }
             else
             {

@@ -52,10 +52,10 @@ namespace BrickGame.Battle
             InitLogic();
             InitEventHandle();
 
-            GameObject obj = new GameObject("MapMainScene");
+            GameObject sceneObject = new GameObject("MapMainScene");
             // BattleScene is set before Init completes, so OnUpdate may call into the scene while
             // its initialisation is still running.
-            BattleScene = obj.AddComponent<MapMainScene>();
+            BattleScene = sceneObject.AddComponent<MapMainScene>();
             await BattleScene.Init(this);
 
             await UI.ShowUIAsyncAwait<BattleViewNormal>(new BattleViewData

@@ -111,9 +111,9 @@ namespace BrickGame.Battle
         {
             if (BattleStatus != null)
             {
-                foreach (var kv in BattleStatus.Values)
+                foreach (var controller in BattleStatus.Values)
                 {
-                    kv.Clear();
+                    controller.Clear();
                 }
             }
 

@@ -49,18 +49,18 @@ namespace BrickGame.Battle
                     index++;
                 }
 
-                float val;
+                float result;
                 try
                 {
-                    val = m_Interpreter.Eval<float>(formula, parameters);
+                    result = m_Interpreter.Eval<float>(formula, parameters);
                 }
                 catch (System.Exception ex)
                 {
                     Debug.LogError($"执行公式 {id} 时出错: {ex.Message}");
-                    val = 0;
+                    result = 0;
                 }
 
-                return val;
+                return result;
             }
             else
             {
