@@ -61,9 +61,9 @@ namespace BrickGame.Battle
             // The price comes from the shop entry chosen by the number of recoveries made. A
             // missing shop config throws.
             var currRecoverShopId = DefaultConfigHelper.GetCurrRecoverCostShopId(m_ViewData.recoverCount);
-            var shopConfig = ConfigMgr.GetConfigAccessor<ShopConfigAccessor>();
-            var config2 = shopConfig.GetConfig(currRecoverShopId);
-            var coin = config2.buy_coin_amount;
+            var shopConfigAccessor = ConfigMgr.GetConfigAccessor<ShopConfigAccessor>();
+            var shopConfig = shopConfigAccessor.GetConfig(currRecoverShopId);
+            var coin = shopConfig.buy_coin_amount;
             m_TMPCoinCount.text = coin.ToString();
         }
 

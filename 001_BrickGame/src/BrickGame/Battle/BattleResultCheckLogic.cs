@@ -134,9 +134,9 @@ namespace BrickGame.Battle
                 // 检查是否为非 entityId 的规则
                 if (splitKey.Length > 1)
                 {
-                    var sKey = splitKey[0];
+                    var keyPrefix = splitKey[0];
                     entityId = splitKey[1];   // 使用分割后的部分作为 key
-                    dieRef = sKey switch
+                    dieRef = keyPrefix switch
                     {
                         "groupId" => groupDict,
                         "blockId" => blockDict,
@@ -152,7 +152,7 @@ namespace BrickGame.Battle
                 // counts as finished.
                 if (killData.KillNum > 0)
                 {
-                    if (!dieRef.TryGetValue(entityId, out int dValue) || dValue < killData.KillNum)
+                    if (!dieRef.TryGetValue(entityId, out int dieCount) || dieCount < killData.KillNum)
                     {
                         isFinish = false;
                         break;
@@ -225,9 +225,9 @@ namespace BrickGame.Battle
                 // 检查是否为非 entityId 的规则
                 if (splitKey.Length > 1)
                 {
-                    var sKey = splitKey[0];
+                    var keyPrefix = splitKey[0];
                     entityId = splitKey[1];   // 使用分割后的部分作为 key
-                    dieRef = sKey switch
+                    dieRef = keyPrefix switch
                     {
                         "groupId" => groupDict,
                         "blockId" => blockDict,
@@ -242,14 +242,14 @@ namespace BrickGame.Battle
 
                 if (killData.KillNum > 0)
                 {
-                    int dValue = dieRef.GetValueOrDefault(entityId, 0);
+                    int dieCount = dieRef.GetValueOrDefault(entityId, 0);
                     // Remaining kills; for example KillNum 10 with 7 killed gives 3. It goes
                     // negative if more were killed than required.
-                    int lastAdd = killData.KillNum - dValue;
+                    int lastKillNum = killData.KillNum - dieCount;
                     MapLoseData data = new MapLoseData()
                     {
                         mapKillData = killData,
-                        LastKillNum = lastAdd,
+                        LastKillNum = lastKillNum,
                     };
                     // Keyed by the bare id, so a group id and a block id with the same digits
                     // overwrite each other.

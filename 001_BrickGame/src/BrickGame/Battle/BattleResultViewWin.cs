@@ -38,7 +38,7 @@ namespace BrickGame.Battle
         private BattleMapSliderItemBase m_GunPartSliderItem;
         private GunAssembleConfig m_GunConfig;
         private BattleResultViewWinParam m_Param;
-        private GunPartFlyAniParam m_GunPartItemTable;
+        private GunPartFlyAniParam m_GunPartFlyParam;
         private Vector3 m_UnlockStartPos;
 
         /// <summary>
@@ -106,7 +106,7 @@ namespace BrickGame.Battle
             var levelConfig = m_ViewData.fullLevelConfig;
 
             m_Param = this.gameObject.GetComponent<BattleResultViewWinParam>();
-            m_GunPartItemTable = this.gameObject.GetComponent<GunPartFlyAniParam>();
+            m_GunPartFlyParam = this.gameObject.GetComponent<GunPartFlyAniParam>();
             m_UnlockStartPos = m_ImageUnlock.transform.localPosition;
             var gunAssembleAccessor = ConfigMgr.GetConfigAccessor<GunAssembleConfigAccessor>();
             // The gun part shown is the one the finished level names in gun_part_id.
@@ -192,7 +192,7 @@ namespace BrickGame.Battle
         {
             // Both path ends use the UI root's z, so the curve stays in the UI plane.
             float uiZ = GameModule.UI.Root.transform.position.z;
-            var audioIds = m_GunPartItemTable.audioIds;
+            var audioIds = m_GunPartFlyParam.audioIds;
             // audioIds must hold at least two entries: the first plays at take-off, the second on
             // arrival.
             int flyingAudioId = audioIds[0];
@@ -205,14 +205,14 @@ namespace BrickGame.Battle
             var wayPoints = ArrListHelp.Lua_CreateCubicBezierPointList(
                 fromPos.x, fromPos.y, uiZ, toPos.x,
                 toPos.y,
-                uiZ, m_GunPartItemTable.biaHeight, m_GunPartItemTable.percentX);
-            await UniTask.WaitForSeconds(m_GunPartItemTable.stayTime, cancellationToken: m_CancellationToken);
+                uiZ, m_GunPartFlyParam.biaHeight, m_GunPartFlyParam.percentX);
+            await UniTask.WaitForSeconds(m_GunPartFlyParam.stayTime, cancellationToken: m_CancellationToken);
             
             // Kills any tween still running on the icon so it cannot fight the path tween.
             fromTrans.DOKill();
             GameEvent.Send(NoticeConst.SOUND_EFFECT_PLAY, (flyingAudioId, 1));
             await fromTrans
-                .DOPath(wayPoints, m_GunPartItemTable.flyTime, PathType.CatmullRom, PathMode.Full3D, 10,
+                .DOPath(wayPoints, m_GunPartFlyParam.flyTime, PathType.CatmullRom, PathMode.Full3D, 10,
                     Color.green).OnComplete(() =>
                 {
                     // Guards against the slider object having been destroyed before the tween
