@@ -29,9 +29,9 @@ namespace BrickGame.Battle
         /// </summary>
         public void Refresh()
         {
-            int usedCharacterNum = m_MapEntityData.GetComboNum();
-            m_MapStateData.RefreshRoundComboCount(m_MapStateData.BattleRoundCount,usedCharacterNum);
-            GameEvent.Send(BattleEventMapScene.ON_ROUND_COMBO_CHANGE, usedCharacterNum);
+            int comboCount = m_MapEntityData.GetComboNum();
+            m_MapStateData.RefreshRoundComboCount(m_MapStateData.BattleRoundCount,comboCount);
+            GameEvent.Send(BattleEventMapScene.ON_ROUND_COMBO_CHANGE, comboCount);
         }
 
         public void Dispose()

@@ -175,9 +175,9 @@ namespace BrickGame.Battle
             }
             else
             {
-                var gameObject = GameModule.Resource.LoadAsset<T>(assetId);
-                AddToCachePool(assetId, gameObject);
-                return gameObject;
+                var loadedAsset = GameModule.Resource.LoadAsset<T>(assetId);
+                AddToCachePool(assetId, loadedAsset);
+                return loadedAsset;
             }
         }
 
@@ -185,9 +185,9 @@ namespace BrickGame.Battle
         /// TryAdd keeps the first object stored for a key, so a second load of the same path never
         /// replaces it.
         /// </summary>
-        private void AddToCachePool(string key, UnityEngine.Object obj)
+        private void AddToCachePool(string key, UnityEngine.Object asset)
         {
-            m_CachePool.TryAdd(key, obj);
+            m_CachePool.TryAdd(key, asset);
         }
 
         /// <summary>

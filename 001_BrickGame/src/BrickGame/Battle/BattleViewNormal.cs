@@ -153,11 +153,11 @@ namespace BrickGame.Battle
             // Kills any slide in progress so two tweens never move the panel at once.
             m_RunningPanelTweener?.Kill();
             
-            var toAnchoredPosY = state ? Vector2.zero : new Vector2(0,-m_RectTransformBallRunPanel.rect.height);
+            var toAnchoredPos = state ? Vector2.zero : new Vector2(0,-m_RectTransformBallRunPanel.rect.height);
             // The duration scales with the distance still left, e.g. a panel halfway out takes
             // half of panelAniTime.
-            var aniTime = Mathf.Abs(toAnchoredPosY.y - m_RectTransformBallRunPanel.anchoredPosition.y)/m_RectTransformBallRunPanel.rect.height * m_Param.panelAniTime;
-            m_RunningPanelTweener = m_RectTransformBallRunPanel.DOAnchorPos(toAnchoredPosY, aniTime);
+            var aniTime = Mathf.Abs(toAnchoredPos.y - m_RectTransformBallRunPanel.anchoredPosition.y)/m_RectTransformBallRunPanel.rect.height * m_Param.panelAniTime;
+            m_RunningPanelTweener = m_RectTransformBallRunPanel.DOAnchorPos(toAnchoredPos, aniTime);
         }
 
         /// <summary>
