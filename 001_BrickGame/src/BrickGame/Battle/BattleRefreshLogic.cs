@@ -60,8 +60,7 @@ namespace BrickGame.Battle
                 await UniTask.WaitUntil(() => Time.time >= m_MapStateData.BlockAnimMoveEndTime);
                 if (offsetTime > 0)
                 {
-                    float waitTime = offsetTime;
-                    await UniTask.WaitForSeconds(waitTime);
+                    await UniTask.WaitForSeconds(offsetTime);
                 }
             }
 

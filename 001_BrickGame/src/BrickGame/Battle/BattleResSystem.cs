@@ -70,16 +70,14 @@ namespace BrickGame.Battle
         {
             string path = Path.Combine("Assets/Res/Config/Map/", mapName, "PCEditorMapEntityData.json");
             var asset = await LoadAssetAsync<TextAsset>(path);
-            var config = UniFramework.Utils.JsonUtil.ToObject<List<MapEntityConfig>>(asset.text, false);
-            return config;
+            return UniFramework.Utils.JsonUtil.ToObject<List<MapEntityConfig>>(asset.text, false);
         }
         
         public async UniTask<List<MapPlaceConfig>> LoadMapPlaceConfig(string mapName)
         {
             string path = Path.Combine("Assets/Res/Config/Map/", mapName, "PCEditorMapPlaceData.json");
             var asset = await LoadAssetAsync<TextAsset>(path);
-            var config = UniFramework.Utils.JsonUtil.ToObject<List<MapPlaceConfig>>(asset.text, false);
-            return config;
+            return UniFramework.Utils.JsonUtil.ToObject<List<MapPlaceConfig>>(asset.text, false);
         }
         
         public async UniTask<MapSizeConfig> LoadMapSizeConfig(string mapName)

@@ -14,8 +14,7 @@ namespace BrickGame.Battle
         public void Init(BattleTargetProgressInfo info)
         {
             Info = info;
-            var sprite = TextureLoadMgr.LoadBattleTargetIcon(info.resIcon);
-            m_ImageTarget.sprite = sprite;
+            m_ImageTarget.sprite = TextureLoadMgr.LoadBattleTargetIcon(info.resIcon);
 
             // The failed marker is reset here because a reused item may still show it.
             m_FailedItem.gameObject.SetActive(false);

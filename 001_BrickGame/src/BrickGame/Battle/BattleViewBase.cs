@@ -70,8 +70,7 @@ namespace BrickGame.Battle
         private Vector3 GetWorldPosition(UserTouchData eventData)
         {
             var rectTrans = GetInputUI();
-            var battle = m_Battle;
-            var mapCam = battle.BattleScene.GetMapCamera();
+            var mapCam = m_Battle.BattleScene.GetMapCamera();
             // If the touch cannot be mapped into the rectangle, the unconverted local point is
             // returned as is.
             if (!RectTransformUtility.ScreenPointToLocalPointInRectangle(rectTrans, eventData.position,
