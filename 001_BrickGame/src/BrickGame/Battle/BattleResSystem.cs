@@ -70,16 +70,14 @@ namespace BrickGame.Battle
         {
             string path = Path.Combine("Assets/Res/Config/Map/", mapName, "PCEditorMapEntityData.json");
             var asset = await LoadAssetAsync<TextAsset>(path);
-            var config = UniFramework.Utils.JsonUtil.ToObject<List<MapEntityConfig>>(asset.text, false);
-            return config;
+            return UniFramework.Utils.JsonUtil.ToObject<List<MapEntityConfig>>(asset.text, false);
         }
         
         public async UniTask<List<MapPlaceConfig>> LoadMapPlaceConfig(string mapName)
         {
             string path = Path.Combine("Assets/Res/Config/Map/", mapName, "PCEditorMapPlaceData.json");
             var asset = await LoadAssetAsync<TextAsset>(path);
-            var config = UniFramework.Utils.JsonUtil.ToObject<List<MapPlaceConfig>>(asset.text, false);
-            return config;
+            return UniFramework.Utils.JsonUtil.ToObject<List<MapPlaceConfig>>(asset.text, false);
         }
         
         public async UniTask<MapSizeConfig> LoadMapSizeConfig(string mapName)
@@ -175,9 +173,9 @@ namespace BrickGame.Battle
             }
             else
             {
-                var gameObject = GameModule.Resource.LoadAsset<T>(assetId);
-                AddToCachePool(assetId, gameObject);
-                return gameObject;
+                var loadedAsset = GameModule.Resource.LoadAsset<T>(assetId);
+                AddToCachePool(assetId, loadedAsset);
+                return loadedAsset;
             }
         }
 
@@ -185,9 +183,9 @@ namespace BrickGame.Battle
         /// TryAdd keeps the first object stored for a key, so a second load of the same path never
         /// replaces it.
         /// </summary>
-        private void AddToCachePool(string key, UnityEngine.Object obj)
+        private void AddToCachePool(string key, UnityEngine.Object asset)
         {
-            m_CachePool.TryAdd(key, obj);
+            m_CachePool.TryAdd(key, asset);
         }
 
         /// <summary>
