@@ -452,11 +452,11 @@ namespace BrickGame.Battle
         IEnumerable<string> GetMapUnderEntityList()
         {
             List<string> oldIds = new List<string>();
-            foreach (var (y, xStringDict) in EntityMapDatas.MapDictLayer2)
+            foreach (var (x, yStringDict) in EntityMapDatas.MapDictLayer2)
             {
-                foreach (var (x, _) in xStringDict)
+                foreach (var (y, _) in yStringDict)
                 {
-                    string entityId = EntityMapDatas.GetEntityIdOnPos(y, x, MapPlacePosType.Layer1);
+                    string entityId = EntityMapDatas.GetEntityIdOnPos(x, y, MapPlacePosType.Layer1);
                     if (entityId != null)
                     {
                         oldIds.Add(entityId);
@@ -641,7 +641,7 @@ namespace BrickGame.Battle
 
                 PlaceData placeData = placeDataList[index];
                 int num = minRow - placeDataList[index].Pos.y;
-                bool canAdd = true;
+                bool noFreeSlot = true;
                 for (int i = 0; i <= num; i++)
                 {
                     if (EntityMapDatas.CheckPosCanAdd(placeData, 0, i) && AheadAddMapDto.CheckPosCanAdd(placeData, 0, i) && tempCreateEntityMapData.CheckPosCanAdd(placeData, 0, i))
@@ -657,13 +657,13 @@ namespace BrickGame.Battle
                         }
                         BattleEntityUtil.ChangePlaceDataPos(placeData, 0, i);
                         tempCreateEntityMapData.AddPlaceData(placeData);
-                        canAdd = false;
+                        noFreeSlot = false;
                         break;
                     }
                 }
                 // No free slot was found from offset 0 to num, so the block is pushed below minRow
                 // and left out of this spawn.
-                if (canAdd)
+                if (noFreeSlot)
                 {
                     if (!PlaceDto.CheckIsCopy(placeDataList[index]))
                     {
@@ -685,14 +685,14 @@ namespace BrickGame.Battle
             // inclusive, so moveNum = 1 scans two rows.
             int maxBlock = m_CurrMapBottomBlankHeight + moveNum;
             // The column limit is taken from the map width, so columns 0 to width - 1 are scanned.
-            int maxY = (int)(m_SizeData.width - 1f);
+            int maxX = (int)(m_SizeData.width - 1f);
             HashSet<string> removeIds = new HashSet<string>();
             for (int i = m_CurrMapBottomBlankHeight; i <= maxBlock; i++)
             {
                 // Grid rows run opposite to the blank height, so blank height i maps to row
                 // m_MapBattleHeight - i; with height 12 and blank 3 that is row 9.
                 int row = m_MapBattleHeight - i;
-                for (int j = 0; j <= maxY; j++)
+                for (int j = 0; j <= maxX; j++)
                 {
                     string layer1 = EntityMapDatas.GetEntityIdOnPos(j, row, MapPlacePosType.Layer1);
                     if (!layer1.IsNullOrEmpty())
@@ -709,7 +709,7 @@ namespace BrickGame.Battle
             // The row just past the scanned band only loses blocks that are one cell tall; taller
             // blocks still have a part inside the field and are kept.
             int lastRow = m_MapBattleHeight - maxBlock - 1;
-            for (int j = 0; j <= maxY; j++)
+            for (int j = 0; j <= maxX; j++)
             {
                 string layer1 = EntityMapDatas.GetEntityIdOnPos(j, lastRow, MapPlacePosType.Layer1);
                 if (!layer1.IsNullOrEmpty())
