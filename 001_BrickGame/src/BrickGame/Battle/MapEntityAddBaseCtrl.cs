@@ -86,10 +86,10 @@ namespace BrickGame.Battle
                     spriteRenderer.size = boxSize * spriteRenderer.size.x;
                 }
 
-                var boxColliders = gameObject.GetComponent<BoxCollider2D>();
-                if (boxColliders != null)
+                var boxCollider = gameObject.GetComponent<BoxCollider2D>();
+                if (boxCollider != null)
                 {
-                    boxColliders.size = boxSize * boxColliders.size.x;
+                    boxCollider.size = boxSize * boxCollider.size.x;
                 }
             }
 

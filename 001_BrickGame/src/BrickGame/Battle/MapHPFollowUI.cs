@@ -112,12 +112,12 @@ namespace BrickGame.Battle
                 {
                     string type = kv.Value.DB.block_hp_ui_position;
                     // Throws when an entity's block_hp_ui_position names no registered prefab.
-                    GameObject prefab = Instantiate(m_NumTextPrefabs[type], transform);
-                    prefab.SetActive(true);
+                    GameObject label = Instantiate(m_NumTextPrefabs[type], transform);
+                    label.SetActive(true);
                     // Parks the label off screen until the follower's first Update moves it onto
                     // the block.
-                    prefab.transform.position = new Vector3(0, -9999f, 0);
-                    MapHPUIFollower mapHPFollower = prefab.GetComponent<MapHPUIFollower>();
+                    label.transform.position = new Vector3(0, -9999f, 0);
+                    MapHPUIFollower mapHPFollower = label.GetComponent<MapHPUIFollower>();
                     mapHPFollower.FollowBlock = kv.Value.ItemCollider.transform;
                     m_HPList[kv.Key] = new MapHPFollowerData()
                     {

@@ -18,9 +18,9 @@ namespace BrickGame.Battle
 
         private void InitConfig()
         {
-            var defalutLayer = LayerMask.NameToLayer("Ball");
+            var ballLayer = LayerMask.NameToLayer("Ball");
             // Balls pass through each other.
-            Physics2D.IgnoreLayerCollision(defalutLayer, defalutLayer, true);
+            Physics2D.IgnoreLayerCollision(ballLayer, ballLayer, true);
             m_FullSaveConfig = m_Battle.ConfigSystem.GetConfig<MapFullSaveConfig>();
         }
 
