@@ -119,8 +119,7 @@ namespace BrickGame.Battle
             GameObject uiObj = GameObjectUtil.AddChild(AimLine.AimStart, uiPrefab, true);
             // The UI is scaled to 0.01 because it is a child of the world-space aim start.
             uiObj.transform.localScale = Vector3.one * 0.01f;
-            var follow = uiObj.GetComponent<MapBallFollowUI>();
-            return follow;
+            return uiObj.GetComponent<MapBallFollowUI>();
         }
 
         #region 创建瞄准对象池

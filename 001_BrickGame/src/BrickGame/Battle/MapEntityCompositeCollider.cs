@@ -49,8 +49,7 @@ namespace BrickGame.Battle
         {
             // Truncates to one decimal toward zero, for example 1.27 gives 1.2 and -1.27 gives
             // -1.2.
-            var returnNum = (int)(originalNum * 10) * 0.1f;
-            return returnNum;
+            return (int)(originalNum * 10) * 0.1f;
         }
 
         public class CollisionData

@@ -164,8 +164,7 @@ namespace BrickGame.Battle
         {
             get
             {
-                var battle = BattleFactory.CurrentBattle;
-                return battle.m_ResSystem;
+                return BattleFactory.CurrentBattle.m_ResSystem;
             }
         }
         public MapItem CreateEntity(PlaceData placeData, EntityData entityData, MapConst.AddEntityType addEntityType)
@@ -907,10 +906,9 @@ namespace BrickGame.Battle
             foreach (var p in EntityDict)
             {
                 var entity = p.Value;
-                var hitable = entity.ItemCollider;
                 // Every block takes damage equal to its max HP; whether that removes it is decided
                 // by HurtItem.
-                entity.ItemCollider.HurtItem(hitable.MaxHP, false);
+                entity.ItemCollider.HurtItem(entity.ItemCollider.MaxHP, false);
             }
         }
 

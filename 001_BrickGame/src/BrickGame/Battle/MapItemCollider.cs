@@ -129,7 +129,7 @@ namespace BrickGame.Battle
         public void HealItem(int value)
         {
             this.FrameShowHealCount += value;
-            this.HP += (int)value;
+            this.HP += value;
             // The HP setter clamps to MaxHP, so HP can never end up above MaxHP here.
             if (this.HP > MaxHP)
             {
