@@ -49,7 +49,7 @@ namespace BrickGame.Battle
             RendererUtil.SetAllLayer(shooter.transform, LayerMask.NameToLayer("Ball"));
             // The shooter is drawn at sort order 1000 in the Battle group so it shows above the
             // map.
-            RendererUtil.SetRendererSort(shooter, "Battle", 1000, true);
+            RendererUtil.SetRendererSort(shooter, "Battle", (int)MapConst.MapBattleSortIndex.Aim, true);
             return shooter.GetComponent<MapAimLine>();
         }
 

@@ -33,7 +33,7 @@ namespace BrickGame.Battle
             m_Scene = scene;
             m_SizeData = sizeData;
             RendererUtil.SetAllLayer(this.transform, LayerMask.NameToLayer("Wall"));
-            RendererUtil.SetRendererSort(this.gameObject, "BG", 1, false);
+            RendererUtil.SetRendererSort(this.gameObject, "BG", (int)MapConst.MapBGSortIndex.AroundBG, false);
             RefreshBG();
         }
 
@@ -91,7 +91,7 @@ namespace BrickGame.Battle
             // Earlier walls are destroyed first so repeated refreshes do not pile up colliders.
             ClearColliders();
             // 左边墙
-            var wallSize = 5f;
+            var wallSize = MapConst.WallColliderThickness;
             var mapWidth = m_SizeData.MapWidth;
             var mapHeight = m_SizeData.BattleHeight;
             Vector2 colliderSize = new Vector2(wallSize, mapHeight);

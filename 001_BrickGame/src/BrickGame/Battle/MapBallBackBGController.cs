@@ -22,7 +22,7 @@ namespace BrickGame.Battle
             m_RectTransform = GetComponent<RectTransform>();
             m_SourceSize = m_RectTransform.sizeDelta;
             RendererUtil.SetAllLayer(this.transform, LayerMask.NameToLayer("Wall"));
-            RendererUtil.SetRendererSort(this.gameObject, "BG", 0, false);
+            RendererUtil.SetRendererSort(this.gameObject, "BG", (int)MapConst.MapBGSortIndex.UnderBG, false);
         }
 
         private void Start()

@@ -22,7 +22,7 @@ namespace BrickGame.Battle
 
         private void Init()
         {
-            RendererUtil.SetRendererSort(this.gameObject, "Battle", 10000);
+            RendererUtil.SetRendererSort(this.gameObject, "Battle", (int)MapConst.MapBattleSortIndex.UI);
         }
 
         private void OnMapBallCountRefresh(MapBallFollowUIData data)

@@ -39,7 +39,7 @@ namespace BrickGame.Battle
             MapHpUIHealShowManager.Init(battle);
             
             // Sort order 10000 on the "Battle" layer draws the labels above the map.
-            RendererUtil.SetRendererSort(this.gameObject, "Battle", 10000);
+            RendererUtil.SetRendererSort(this.gameObject, "Battle", (int)MapConst.MapBattleSortIndex.UI);
             
             foreach (GameObject obj in NumTextPrefabList)
             {
