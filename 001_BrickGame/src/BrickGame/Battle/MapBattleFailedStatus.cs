@@ -16,7 +16,7 @@ namespace BrickGame.Battle
         private readonly float m_WaitTime = DefaultConfigHelper.GetMapEntityMoveTime();
         private BattleMapStateData m_MapStateData;
         /// <summary>
-        /// Never changes from BattleRecover in the code shown.
+        /// Never changes from BattleRecover.
         /// </summary>
         private MapConst.MapStatus m_NextStatus = MapConst.MapStatus.BattleRecover;
         private bool m_HadSendFailedStatus;
