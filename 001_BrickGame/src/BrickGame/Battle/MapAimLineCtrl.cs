@@ -49,7 +49,7 @@ namespace BrickGame.Battle
             RendererUtil.SetAllLayer(shooter.transform, LayerMask.NameToLayer("Ball"));
             // The shooter is drawn at sort order 1000 in the Battle group so it shows above the
             // map.
-            RendererUtil.SetRendererSort(shooter, "Battle", 1000, true);
+            RendererUtil.SetRendererSort(shooter, "Battle", (int)MapConst.MapBattleSortIndex.Aim, true);
             return shooter.GetComponent<MapAimLine>();
         }
 
@@ -119,8 +119,7 @@ namespace BrickGame.Battle
             GameObject uiObj = GameObjectUtil.AddChild(AimLine.AimStart, uiPrefab, true);
             // The UI is scaled to 0.01 because it is a child of the world-space aim start.
             uiObj.transform.localScale = Vector3.one * 0.01f;
-            var follow = uiObj.GetComponent<MapBallFollowUI>();
-            return follow;
+            return uiObj.GetComponent<MapBallFollowUI>();
         }
 
         #region 创建瞄准对象池
