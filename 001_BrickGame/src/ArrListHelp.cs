@@ -143,7 +143,7 @@ public static class ArrListHelp
         list[0] = startPoint;
         for (int i = 1; i <= count; i++)
         {
-            float t = ((float)i / (float)count);
+            float t = ((float)i / count);
             list[i] = CalCubicBezierPoint(t, startPoint, controlPoint, endPoint);
         }
         list[count + 1] = endPoint;
@@ -158,7 +158,6 @@ public static class ArrListHelp
     {
         float area = 1 - t;
         // This is the quadratic Bezier form with one control point.
-        var point = area * area * startPoint + 2 * area * t * controlPoint + t * t * endPoint;
-        return point;
+        return area * area * startPoint + 2 * area * t * controlPoint + t * t * endPoint;
     }
 }

@@ -19,7 +19,6 @@ public class FPSDisplay : MonoBehaviour
         deltaTime += (Time.unscaledDeltaTime - deltaTime) * 0.1f;
         float msec = deltaTime * 1000.0f;
         float fps = 1.0f / deltaTime;
-        string text1 = string.Format("{0:0.0} ms ({1:0.} fps)", msec, fps);
-        text.text = text1;
+        text.text = string.Format("{0:0.0} ms ({1:0.} fps)", msec, fps);
     }
 }

@@ -28,8 +28,7 @@ public class GeneralObjectPool
     }
     public T CreateObject<T>()
     {
-        object obj = CreateObject(typeof(T));
-        return (T)obj;
+        return (T)CreateObject(typeof(T));
     }
     private Queue<object> GetCache(Type type)
     {

@@ -78,8 +78,7 @@ public class AnimatorPlayController : MonoBehaviour
     /// </summary>
     public float GetAnimTime(string aniName, int layer = 0)
     {
-        var t = Animator.GetClipLength(aniName);
-        return t;
+        return Animator.GetClipLength(aniName);
     }
 
     public float GetAnimTimeByClipName(string clipName, int layer = 0)
@@ -108,9 +107,7 @@ public class AnimatorPlayController : MonoBehaviour
 
     public float GetNormalizedTime()
     {
-        var normTime = Animator.GetCurrentAnimatorStateInfo(0).normalizedTime;
-
-        return normTime;
+        return Animator.GetCurrentAnimatorStateInfo(0).normalizedTime;
     }
 
     public void Play(string aniName, float normalizedTime = 0f, int layer = 0)

@@ -217,8 +217,7 @@ namespace BrickGame
             var costShopIdList = GetConfigNumArray(59);
             // The stored values are floats, so the result is cast to int, which truncates toward
             // zero.
-            var result = (int)(recoverCount >= costShopIdList.Count - 1 ? costShopIdList[^1] : costShopIdList[recoverCount]);
-            return result;
+            return (int)(recoverCount >= costShopIdList.Count - 1 ? costShopIdList[^1] : costShopIdList[recoverCount]);
         }
     }
 }

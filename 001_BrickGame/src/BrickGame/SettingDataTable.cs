@@ -45,8 +45,7 @@ namespace BrickGame {
 
         public void SetBgmState(bool isOn) {
 
-            int on = isOn ? 1 : 0;
-            m_Data.bgmOn = on;
+            m_Data.bgmOn = isOn ? 1 : 0;
 
             SaveMark();
         }
@@ -56,8 +55,7 @@ namespace BrickGame {
 
         public void SetSoundState(bool isOn)
         {
-            int on = isOn ? 1 : 0;
-            m_Data.soundOn = on;
+            m_Data.soundOn = isOn ? 1 : 0;
 
             SaveMark();
         }
