@@ -85,13 +85,13 @@ namespace BrickGame
             Type[] types = Assembly.GetExecutingAssembly().GetTypes();
             // Candidates are concrete IConfigAccessor types that do not implement IAbsolute. Each
             // one needs a public parameterless constructor for Activator.CreateInstance.
-            var sts = types.Where(t => typeof(IConfigAccessor).IsAssignableFrom(t)
+            var accessorTypes = types.Where(t => typeof(IConfigAccessor).IsAssignableFrom(t)
                                                      && t.IsInterface == false
                                                      && t.IsAbstract == false
                                                      && !typeof(IAbsolute).IsAssignableFrom(t));
             // This sequence is lazy, so instances are created one at a time as the loop below
             // runs.
-            IEnumerable<IConfigAccessor> Configs = sts.Select(Activator.CreateInstance).Cast<IConfigAccessor>();
+            IEnumerable<IConfigAccessor> Configs = accessorTypes.Select(Activator.CreateInstance).Cast<IConfigAccessor>();
             foreach (IConfigAccessor ConfigAccessor in Configs)
             {
                 // Init runs before registration, so an exception there leaves this accessor and

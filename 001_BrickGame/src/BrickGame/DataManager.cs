@@ -60,11 +60,11 @@ namespace BrickGame
             // fails.
             var types = Assembly.GetExecutingAssembly().GetTypes()
                 .Where(t => typeof(DataBase).IsAssignableFrom(t) && !t.IsInterface && !t.IsAbstract);
-            foreach (var dataType in types.Select(Activator.CreateInstance).Cast<DataBase>())
+            foreach (var dataTable in types.Select(Activator.CreateInstance).Cast<DataBase>())
             {
-                dataType.Init(this);
+                dataTable.Init(this);
                 // Each table is stored once by exact type; GetData of a base type returns null.
-                m_DataDict.TryAdd(dataType.GetType(), dataType);
+                m_DataDict.TryAdd(dataTable.GetType(), dataTable);
             }
         }
 
@@ -120,7 +120,7 @@ namespace BrickGame
             TrySave();
         }
 
-        private void OnUpdate(float obj)
+        private void OnUpdate(float deltaTime)
         {
             // Example: at 60 fps, 1800 frames reach 30 s and trigger a flush.
             m_LastSaveTime+=Time.deltaTime;

@@ -72,11 +72,11 @@ namespace BrickGame
         {
             Dictionary<System.Type, IConfigAccessor> dict = new Dictionary<System.Type, IConfigAccessor>();
             // Activator.CreateInstance throws if a type has no public parameterless constructor.
-            var curType = System.Reflection.Assembly.GetExecutingAssembly().GetTypes()
+            var configAccessors = System.Reflection.Assembly.GetExecutingAssembly().GetTypes()
                 .Where(t => typeof(IConfigAccessor).IsAssignableFrom(t) && 
                             !t.IsInterface && !t.IsAbstract).Select(System.Activator.CreateInstance).Cast<IConfigAccessor>();
 
-            var enumerable = curType as IConfigAccessor[] ?? curType.ToArray();
+            var enumerable = configAccessors as IConfigAccessor[] ?? configAccessors.ToArray();
             if (!enumerable.Any()) return dict;
             foreach (var configAccessor in enumerable)
             {
