@@ -188,8 +188,7 @@ namespace GunAssembly {
 
   void PlayRandomClip(BowlStatus status)
   {
-   var clip = GetRandomClip(status);
-   _partSource.clip = clip;
+   _partSource.clip = GetRandomClip(status);
    _partSource.Play();
   }
 

@@ -70,8 +70,7 @@ namespace GunAssembly
             foreach (var bullet in weapon.BulletsInMag)
                 bullet.SetActive(true);
 
-            string message = "Call Switch Cam: ";
-            Debug.Log(message + Time.frameCount);
+            Debug.Log("Call Switch Cam: " + Time.frameCount);
 
             // Resumes a reload that was still marked as running, so the magazine ends up refilled
             // and IsReloading is cleared again.
@@ -219,8 +218,7 @@ namespace GunAssembly
 
         private void UpdateCrossHair()
         {
-            var forward = Vector3.forward;
-            if (WeaponRayCast(forward, out var hit))
+            if (WeaponRayCast(Vector3.forward, out var hit))
                 Debug.Log("Weapon Hit point: " + hit.point);
         }
     }
