@@ -135,17 +135,17 @@ namespace GunAssembly
             yield return new WaitForSeconds(maxTime);
             
             // 第二段水平往左落下地面，每个落下去的间隔时间不一样
-            float maxTime2 = 0;
+            float maxFallTime = 0;
             foreach (var obj in Config.hiddenObjs)
             {
                 float delay = Random.Range(.0f, .3f);
                 float time = Random.Range(.3f, .7f);
-                maxTime2 = Mathf.Max(maxTime2, delay + time);
+                maxFallTime = Mathf.Max(maxFallTime, delay + time);
                 // Moves to world X 1, with its own random delay.
                 obj.transform.DOMoveX(1f, time).SetEase(Ease.InExpo).SetDelay(delay);
             }
             
-            yield return new WaitForSeconds(maxTime2);
+            yield return new WaitForSeconds(maxFallTime);
         }
         
         /// <summary>

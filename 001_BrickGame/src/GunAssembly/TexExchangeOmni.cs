@@ -206,12 +206,12 @@ namespace GunAssembly
                 Debug.Log("Raycast Hit Bro");
 
                 //获取碰撞点的uv坐标
-                var tempPos = hit.textureCoord;
+                var uv = hit.textureCoord;
 
                 //转换为像素坐标
-                int x = (int)(tempPos.x * _maskTexture.width) % _maskTexture.width;
+                int x = (int)(uv.x * _maskTexture.width) % _maskTexture.width;
                 // The modulo wraps a UV of exactly 1 back to pixel 0.
-                int y = (int)(tempPos.y * _maskTexture.height) % _maskTexture.height;
+                int y = (int)(uv.y * _maskTexture.height) % _maskTexture.height;
 
                 //在像素坐标处绘制笔刷
                 DrawBrush(x, y, _maskTexture);
