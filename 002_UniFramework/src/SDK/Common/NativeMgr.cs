@@ -40,8 +40,7 @@ namespace SDK.Common
 
         private static void DoInjectConfig()
         {
-            var scanList = DoScanConfig();
-            foreach (var injector in scanList)
+            foreach (var injector in DoScanConfig())
             {
                 injector.DoInject();
             }
@@ -133,10 +132,9 @@ namespace SDK.Common
 
         private static void InitSDK(string jsonStr)
         {
-            var scanList = DoScanConfigInitSdk();
-            foreach (var mgr in scanList)
+            foreach (var bridge in DoScanConfigInitSdk())
             {
-                mgr.InitSdk(jsonStr);
+                bridge.InitSdk(jsonStr);
             }
         }
 

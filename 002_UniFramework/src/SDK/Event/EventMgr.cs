@@ -84,8 +84,7 @@ namespace SDK.Event
 
         private static void DoInitPlatform()
         {
-            var scanList = DoScanPlatforms();
-            foreach (var mgr in scanList)
+            foreach (var mgr in DoScanPlatforms())
             {
                 ENTITY_LIST.Add(mgr);
             }

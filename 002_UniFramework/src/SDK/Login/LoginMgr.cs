@@ -79,8 +79,7 @@ namespace SDK.Login
 
         private static void DoInitPlatform()
         {
-            var scanList = DoScanPlatforms();
-            foreach (var mgr in scanList)
+            foreach (var mgr in DoScanPlatforms())
             {
                 // Add throws on a second provider with the same login type, and that aborts the
                 // static constructor.
