@@ -16,7 +16,7 @@ namespace SDK.Common
     {
         private static NativeReceiver INSTANCE;
 
-        private static readonly char SPLIT_CODE = Convert.ToChar('%');
+        private static readonly char SPLIT_CODE = '%';
 
         public static NativeReceiver instance
         {
@@ -93,8 +93,7 @@ namespace SDK.Common
 
             if (msgList.Length >= 5)
             {
-                var tmpMsg = msgList[4];
-                AdMgr.OnAdEvent(adType, eventType, unitId, tmpMsg);
+                AdMgr.OnAdEvent(adType, eventType, unitId, msgList[4]);
             }
             else
             {
