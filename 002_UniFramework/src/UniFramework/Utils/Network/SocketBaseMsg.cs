@@ -116,7 +116,7 @@ namespace UniFramework.Utils.Network
         {
             // 7 head bytes (module 1, cmd 1, state 1, seq 4) plus the body. The length prefix does
             // not count itself, so a 10-byte body gives 17.
-            return 7 + this.bRawData.Length;
+            return SocketConstant.PACKET_HEAD_SIZE + this.bRawData.Length;
         }
 
         /// <summary>
@@ -144,7 +144,7 @@ namespace UniFramework.Utils.Network
         {
             // Wire order is [4-byte length][7-byte head][body]. A 10-byte body gives 21 bytes with
             // the prefix and 17 without.
-            int addLength = needLengthBytes ? 4 : 0; // 是否需要最前面的长度4字节            
+            int addLength = needLengthBytes ? SocketConstant.PACKET_LENGTH_SIZE : 0; // 是否需要最前面的长度4字节            
             int confirmLength = this.GetLength(); // 长度
             byte[] resultBytes = new byte[addLength + confirmLength];  // 包总长，4字节需要要长度加包体长度
 

@@ -25,7 +25,7 @@ namespace UniFramework.Utils.Network
         public MemoryStream stream { get; private set; }
 
         // 无消息头的包
-        public SocketPacketParser(CircularBuffer buffer, int headSize, int mLengthSize = 4)
+        public SocketPacketParser(CircularBuffer buffer, int headSize, int mLengthSize = SocketConstant.PACKET_LENGTH_SIZE)
         {
             this.buffer = buffer;
             this.state = PacketParserState.PacketSize;
@@ -35,7 +35,7 @@ namespace UniFramework.Utils.Network
         }
 
         // 实际使用socket类初始化，与parser重载
-        private void Init(int mHeadSize, int mLengthSize = 4)
+        private void Init(int mHeadSize, int mLengthSize = SocketConstant.PACKET_LENGTH_SIZE)
         {
             this.lengthSize = mLengthSize;
             this.headBytes = new byte[mHeadSize];
@@ -65,7 +65,7 @@ namespace UniFramework.Utils.Network
                 this.totalSize = this.headWithBodySize + this.lengthSize;
 
                 // Rejects negative sizes and anything at or over 1048560 bytes (1 MiB minus 16).
-                if (this.totalSize > 1024 * 1024 - 16 || this.totalSize < 0)
+                if (this.totalSize > SocketConstant.PACKET_MAX_SIZE || this.totalSize < 0)
                 {
                     throw new Exception($"数据长度错误: {this.totalSize}");
                 }
@@ -87,7 +87,7 @@ namespace UniFramework.Utils.Network
                 // Head is read before body, in wire order.
                 this.buffer.Read(this.headBytes, 0, this.headSize);
                 this.buffer.Read(this.bodyBytes, 0, bodySize);
-                this.buffer.Read(crcBytes, 0, 2);
+                this.buffer.Read(crcBytes, 0, SocketConstant.CRC_SIZE);
 
                 // 一个消息包解析完成后，修改状态为 数据包长度 开始读取下一个数据包
                 this.state = PacketParserState.PacketSize;

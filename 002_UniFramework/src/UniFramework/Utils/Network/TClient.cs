@@ -226,7 +226,7 @@ namespace UniFramework.Utils.Network
                     }
                 }
 
-                Thread.Sleep(1000); //  加个延时 不然编辑器会卡死
+                Thread.Sleep(SocketConstant.INTERVAL_RECEIVE); //  加个延时 不然编辑器会卡死
 
             }
         }
@@ -330,7 +330,7 @@ namespace UniFramework.Utils.Network
                             }
                         }
                     }
-                    Thread.Sleep(200);  // 加个延时 不然编辑器会卡死
+                    Thread.Sleep(SocketConstant.INTERVAL_SEND);  // 加个延时 不然编辑器会卡死
                 }
             }
             catch (Exception e)
