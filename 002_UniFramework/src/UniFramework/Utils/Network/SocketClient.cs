@@ -388,7 +388,7 @@ namespace UniFramework.Utils.Network
 			//消息发送时间差
 			long nNowTime = GetCurrentTimeMs();
 			int nMsgOutTime = GetMsgOutTime();
-			SocketMsgSendData deleteKey = null;
+			SocketMsgSendData timedOutData = null;
 
 			foreach (var kv in m_NetMsgOutTimeCheckDict)
 			{
@@ -402,9 +402,9 @@ namespace UniFramework.Utils.Network
 					{
 						kv.Value.state = SocketMsgRequireState.RESPONSE_FAILED;
 						//删除消息
-						deleteKey = kv.Value;
+						timedOutData = kv.Value;
 						m_NetMsgOutTimeCheckDict.Remove(kv.Key);
-						OnMsgTimeOut(deleteKey);
+						OnMsgTimeOut(timedOutData);
 						return;
 					}
 				}
