@@ -155,9 +155,9 @@ namespace UniFramework
 		{
 			// On a cache hit the callback runs before this method returns. Otherwise it runs on a
 			// later frame.
-			if (AssetManager.TryGetObjectSync(location, out T result2))
+			if (AssetManager.TryGetObjectSync(location, out T cachedAsset))
 			{
-				callback?.Invoke(result2);
+				callback?.Invoke(cachedAsset);
 				return;
 			}
 			try
