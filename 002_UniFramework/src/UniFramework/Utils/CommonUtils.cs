@@ -56,8 +56,7 @@ namespace UniFramework.Utils
             // Removing items shifts the indexes and can skip an element.
             for (int i = 0; i < list.Count; i++)
             {
-                T l_i = list[i];
-                action(l_i);
+                action(list[i]);
             }
         }
         

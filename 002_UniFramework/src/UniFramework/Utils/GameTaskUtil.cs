@@ -58,8 +58,7 @@ namespace UniFramework.Utils
             // Actions enqueued during this loop also run in this same frame.
             while (this.m_MainThreadTask.Count > 0)
             {
-                var acttion = this.m_MainThreadTask.Dequeue();
-                acttion?.Invoke();
+                this.m_MainThreadTask.Dequeue()?.Invoke();
             }
 
             // Walks backwards so RemoveAt does not skip entries. Only one run per frame, even if

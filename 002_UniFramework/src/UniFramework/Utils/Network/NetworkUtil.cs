@@ -26,8 +26,7 @@ namespace UniFramework.Utils.Network
             int index = address.LastIndexOf(':');
             string ip;
             ip = address.Substring(0, index);
-            string p = address.Substring(index + 1);
-            int port = int.Parse(p);
+            int port = int.Parse(address.Substring(index + 1));
             return ToIPEndPoint(ip, port);
         }
 
