@@ -163,8 +163,7 @@ namespace UniFramework
         {
             int width = Screen.width;
             int height = Screen.height;
-            Rect rect = new Rect(0, 0, width, height);
-            return rect;
+            return new Rect(0, 0, width, height);
         }
 
         public void DoCanvasAdapter(CanvasScaler canvasScaler)
@@ -314,8 +313,7 @@ namespace UniFramework
             if (matchMode == AdapterMatchMode.MATCH_HEIGHT)
             {
                 // For example, a threshold area 690 wide over a design width of 750 gives 0.92.
-                var rate1 = GetUISafeRect().width / designResolution.x;
-                return rate1;
+                return GetUISafeRect().width / designResolution.x;
             }
             return 1;
         }
