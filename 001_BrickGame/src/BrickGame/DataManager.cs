@@ -34,7 +34,7 @@ namespace BrickGame
         
         //每30 秒保存一次数据
         private const float kSaveInterval = 30f;
-        private float m_LastSaveTime = 0;
+        private float m_TimeSinceSave = 0;
         
         public void Init()
         {
@@ -123,10 +123,10 @@ namespace BrickGame
         private void OnUpdate(float deltaTime)
         {
             // Example: at 60 fps, 1800 frames reach 30 s and trigger a flush.
-            m_LastSaveTime+=Time.deltaTime;
-            if (m_LastSaveTime >= kSaveInterval)
+            m_TimeSinceSave+=Time.deltaTime;
+            if (m_TimeSinceSave >= kSaveInterval)
             {
-                m_LastSaveTime=0;
+                m_TimeSinceSave=0;
                 TrySave();
             }
         }

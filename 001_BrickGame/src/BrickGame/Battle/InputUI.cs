@@ -150,12 +150,12 @@ namespace BrickGame.Battle
         private void RefreshStartDragData() {
             // The start and end values share the UtcTime clock, so listeners can subtract them to
             // get the press duration.
-            data.startDragTimeMap = UtcTime.CurrentTimestamp;
+            data.startDragTimestamp = UtcTime.CurrentTimestamp;
             data.startDragTouchPos = Input.mousePosition;
         }
         
         private void RefreshEndDragData() {
-            data.endDragTimeMap = UtcTime.CurrentTimestamp;
+            data.endDragTimestamp = UtcTime.CurrentTimestamp;
             data.endDragTouchPos = Input.mousePosition;
         }
     }

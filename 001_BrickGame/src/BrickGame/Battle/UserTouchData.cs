@@ -13,11 +13,11 @@ namespace BrickGame.Battle
         /// <summary>
         /// 手指按下的时间（瞬发和长按的判断）
         /// </summary>
-        public long startDragTimeMap;
+        public long startDragTimestamp;
         /// <summary>
         /// 手指抬起的时间（瞬发和长按的判断）
         /// </summary>
-        public long endDragTimeMap;
+        public long endDragTimestamp;
         /// <summary>
         /// 触摸屏幕的位置（瞬发或长按下操作） 
         /// </summary>
@@ -39,7 +39,7 @@ namespace BrickGame.Battle
         {
             // Time units are those used to store the start and end times. A negative value means
             // the end time was not set.
-            return endDragTimeMap - startDragTimeMap;
+            return endDragTimestamp - startDragTimestamp;
         }
 
         public Vector3 GetEndDragDis()
