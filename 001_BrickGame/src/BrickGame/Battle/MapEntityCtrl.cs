@@ -184,7 +184,7 @@ namespace BrickGame.Battle
             if (!noHpMultiply)
             {
                 // The dynamic multiplier is rounded to the nearest whole HP; for example 10 HP
-                // times 1.25 gives 13 (12.5 rounds to even 12 under Mathf.RoundToInt banker's
+                // times 1.25 gives 12 (12.5 rounds to even under Mathf.RoundToInt's banker's
                 // rounding).
                 float multiply = m_Battle.GetLogic<MapEntityDynamicHPLogic>().GetHpMultiply();
                 hp = Mathf.RoundToInt(hp * multiply);
