@@ -33,7 +33,7 @@ namespace UniFramework.Utils.Network
 		public const int CRC_SIZE = 2;
 		public const int PACKET_LENGTH_SIZE = 4;
 		/// <summary>
-		/// Passed to SocketPacketParser as the head size and the length-field size.
+		/// Passed to SocketPacketParser as the head size.
 		/// </summary>
 		public const int PACKET_HEAD_SIZE = 7;
 		/// <summary>

@@ -64,7 +64,7 @@ namespace UniFramework.Utils.Network
                 this.bodySize = this.headWithBodySize - this.headSize;
                 this.totalSize = this.headWithBodySize + this.lengthSize;
 
-                // Rejects negative sizes and anything at or over 1048560 bytes (1 MiB minus 16).
+                // Rejects negative sizes and anything over 1048560 bytes (1 MiB minus 16).
                 if (this.totalSize > SocketConstant.PACKET_MAX_SIZE || this.totalSize < 0)
                 {
                     throw new Exception($"数据长度错误: {this.totalSize}");
